@@ -1,0 +1,33 @@
+using System;
+using Microsoft.AspNetCore.Mvc;
+using QuaraNo.Cms.Activities;
+using QuaraNo.Cms.Common;
+using QuaraNo.Cms.Logger;
+using QuaraNo.Common;
+using QuaraNo.Common.Mimetype;
+
+namespace QuaraNo.Cms.Portal.Controllers
+{
+    /// <summary>
+    /// Model passed to error pages.
+    /// </summary>
+    public class CmsErrorViewModel
+    {
+        /// <summary>
+        /// Exception and StackTrace are both optional, so a page may show only Error or StatusCode.
+        /// </summary>
+        public Exception? Exception { get; set; }
+        public string? Error { get; set; }
+
+        /// <summary>
+        /// The http status code related to this error.
+        /// </summary>
+        public HttpStatusCodes? StatusCode { get; set; }
+        public string? StackTrace { get; set; }
+
+        /// <summary>
+        /// Original url of request
+        /// </summary>
+        public string? SourceUrl { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace QuaraNo.Cms.Portal
+{
+    public class SchedularAutoloadModel : AutoloadModel
+    {
+        public SchedularAutoloadModel()
+        {
+        }
+    }
+}
