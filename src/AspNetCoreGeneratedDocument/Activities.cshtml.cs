@@ -1,3 +1,4 @@
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Portal_Views_CmsLogging_Activities), @"mvc.1.0.view", @"/Portal/Views/CmsLogging/Activities.cshtml")]
 #pragma warning disable 1591
 
 namespace AspNetCoreGeneratedDocument

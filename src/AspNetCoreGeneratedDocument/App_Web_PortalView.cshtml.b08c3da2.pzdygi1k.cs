@@ -1,3 +1,4 @@
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Portal_Views_Cms_Layout_PortalView), @"mvc.1.0.view", @"/Portal/Views/Cms/Layout/PortalView.cshtml")]
 #pragma warning disable 1591
 
 namespace AspNetCoreGeneratedDocument

@@ -1,3 +1,4 @@
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Portal_Views_CmsAuthentication_Forms_AuthorizationsDetails), @"mvc.1.0.view", @"/Portal/Views/CmsAuthentication/Forms/AuthorizationsDetails.cshtml")]
 #pragma warning disable 1591
 
 namespace AspNetCoreGeneratedDocument

@@ -1,3 +1,4 @@
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Portal_Views_CmsTest_Forms_CallbackTestsAjaxForm), @"mvc.1.0.view", @"/Portal/Views/CmsTest/Forms/CallbackTestsAjaxForm.cshtml")]
 #pragma warning disable 1591
 
 namespace AspNetCoreGeneratedDocument
@@ -93,7 +94,6 @@ namespace AspNetCoreGeneratedDocument
     #line default
     #line hidden
     #line 19 "/Portal/Views/CmsTest/Forms/CallbackTestsAjaxForm.cshtml"
-    using QuaraNo.Cms.Crypto;
     
     #line default
     #line hidden
@@ -123,7 +123,6 @@ namespace AspNetCoreGeneratedDocument
     #line default
     #line hidden
     #line 25 "/Portal/Views/CmsTest/Forms/CallbackTestsAjaxForm.cshtml"
-    using global::QuaraNo.Cms.Portal.Html;
     
     #line default
     #line hidden
@@ -143,7 +142,6 @@ namespace AspNetCoreGeneratedDocument
     #line default
     #line hidden
     #line 29 "/Portal/Views/CmsTest/Forms/CallbackTestsAjaxForm.cshtml"
-    using static QuaraNo.Cms.AlertBoxExtension;
     
     #line default
     #line hidden

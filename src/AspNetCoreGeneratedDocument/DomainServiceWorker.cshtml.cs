@@ -1,3 +1,4 @@
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Portal_Views_CmsDomain_Forms_DomainServiceWorker), @"mvc.1.0.view", @"/Portal/Views/CmsDomain/Forms/DomainServiceWorker.cshtml")]
 #pragma warning disable 1591
 
 namespace AspNetCoreGeneratedDocument
@@ -14,16 +15,10 @@ namespace AspNetCoreGeneratedDocument
     using QuaraNo.Cms.Html;
     using QuaraNo.Cms.Portal;
     using QuaraNo.Cms.Portal.Common;
-    using QuaraNo.Cms.Portal.Common.Environment;
-    using QuaraNo.Cms.Portal.Common.Settings;
     using QuaraNo.Common.Extensions;
-    using QuaraNo.Common.Localization;
-    using QuaraNo.Common.Navigation;
-    using QuaraNo.Common.Uri;
     using QuaraNo.Common.Validation;
     using QuaraNo.Cms.Portal.Common.ServiceWorker;
     using QuaraNo.Cms.Portal.Controllers;
-    using QuaraNo.Cms.Portal.Models.Lists;
     using Microsoft.AspNetCore.Mvc.TagHelpers;
     #line hidden
 #nullable restore

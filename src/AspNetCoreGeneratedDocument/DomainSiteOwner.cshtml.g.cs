@@ -1,3 +1,4 @@
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Portal_Views_CmsDomain_Forms_DomainSiteOwner), @"mvc.1.0.view", @"/Portal/Views/CmsDomain/Forms/DomainSiteOwner.cshtml")]
 #pragma warning disable 1591
 
 namespace AspNetCoreGeneratedDocument

@@ -1,3 +1,4 @@
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Portal_Views_CmsDomain_Forms_DomainSmtpDetails), @"mvc.1.0.view", @"/Portal/Views/CmsDomain/Forms/DomainSmtpDetails.cshtml")]
 #pragma warning disable 1591
 
 namespace AspNetCoreGeneratedDocument
@@ -15,44 +16,34 @@ namespace AspNetCoreGeneratedDocument
     using Microsoft.Extensions.Localization;
     using QuaraNo.Common.Mail;
     using QuaraNo.Cms;
-    using Fluid;
-    using Fluid.Ast;
     using Microsoft.Extensions.FileProviders;
     using Newtonsoft.Json.Linq;
     using System.ComponentModel.DataAnnotations;
     using System.ComponentModel.DataAnnotations.Schema;
     #nullable restore
     #line (1,2)-(1,78) "/Portal/Views/CmsDomain/Forms/DomainSmtpDetails.cshtml"
-using QuaraNo.Cms.Portal.ScriptTagHelpers
 
     #line default
     #line hidden
     #nullable disable
-    ;
     #nullable restore
     #line (2,2)-(2,71) "/Portal/Views/CmsDomain/Forms/DomainSmtpDetails.cshtml"
-using QuaraNo.Cms.Portal.ViewModels
 
     #line default
     #line hidden
     #nullable disable
-    ;
     #nullable restore
     #line (3,2)-(3,78) "/Portal/Views/CmsDomain/Forms/DomainSmtpDetails.cshtml"
-using QuaraNo.Cms.Portal.UITagHelpers
 
     #line default
     #line hidden
     #nullable disable
-    ;
     #nullable restore
     #line (4,2)-(4,67) "/Portal/Views/CmsDomain/Forms/DomainSmtpDetails.cshtml"
-using QuaraNo.Cms.Portal.Html
 
     #line default
     #line hidden
     #nullable disable
-    ;
     #nullable restore
     #line (5,2)-(5,56) "/Portal/Views/CmsDomain/Forms/DomainSmtpDetails.cshtml"
 using QuaraNo.Cms.Html

@@ -1,3 +1,4 @@
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Portal_Views_CmsLogging_Log), @"mvc.1.0.view", @"/Portal/Views/CmsLogging/Log.cshtml")]
 #pragma warning disable 1591
 
 namespace AspNetCoreGeneratedDocument
@@ -31,36 +32,24 @@ namespace AspNetCoreGeneratedDocument
     using Microsoft.AspNetCore.Mvc.Rendering;
     using Microsoft.Extensions.Configuration;
     using Microsoft.Extensions.DependencyInjection;
-    using Microsoft.Extensions.Features;
     using Microsoft.Extensions.Hosting;
     using Microsoft.Extensions.Logging;
     using Microsoft.Extensions.Primitives;
-    using LiteDB;
     using Newtonsoft.Json;
     using QuaraNo.Common;
     using QuaraNo.Common.IO;
-    using QuaraNo.Common.Collections;
     using QuaraNo.Common.Caching;
-    using QuaraNo.Common.Configuration;
-    using QuaraNo.Common.Convert;
     using QuaraNo.Common.Extensions;
     using QuaraNo.Common.Formatting;
     using QuaraNo.Common.Imaging;
-    using QuaraNo.Common.ImageMagick;
-    using QuaraNo.Common.Localization;
     using QuaraNo.Common.Lucene;
     using QuaraNo.Common.Mail;
-    using QuaraNo.Common.Mimetype;
     using QuaraNo.Common.Schedular;
     using QuaraNo.Common.Threading;
-    using QuaraNo.Common.Uri;
     using QuaraNo.Common.Validation;
     using QuaraNo.Cms;
     using QuaraNo.Cms.Lucene;
-    using QuaraNo.Cms.Configuration;
-    using QuaraNo.Cms.Portal.Configuration;
     using QuaraNo.Cms.Portal.Controllers;
-    using QuaraNo.Cms.Portal.Data;
     using QuaraNo.Cms.Portal.Logging;
     using QuaraNo.Cms.Html;
     using QuaraNo.Cms.MonitorExecution;

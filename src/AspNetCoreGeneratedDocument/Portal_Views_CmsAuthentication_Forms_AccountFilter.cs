@@ -11,7 +11,6 @@ namespace AspNetCoreGeneratedDocument
     using QuaraNo.Cms;
     using QuaraNo.Cms.Html;
     using QuaraNo.Cms.Authentication;
-    using QuaraNo.Cms.Extensions.RequestContext;
     using QuaraNo.Cms.Portal.Controllers;
     using QuaraNo.Common;
     #line hidden

@@ -1,3 +1,4 @@
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Portal_Views_CmsDomain_Forms_DomainIcon), @"mvc.1.0.view", @"/Portal/Views/CmsDomain/Forms/DomainIcon.cshtml")]
 namespace AspNetCoreGeneratedDocument
 {
     using global::System;
@@ -27,7 +28,6 @@ namespace AspNetCoreGeneratedDocument
     using global::Microsoft.AspNetCore.Razor.TagHelpers;
     using global::Microsoft.AspNetCore.Mvc.Razor;
     using global::Microsoft.AspNetCore.Mvc.TagHelpers;
-    using global::Microsoft.Extensions.Features;
 
     [global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemMetadataAttribute("Identifier", "/Portal/Views/CmsDomain/Forms/DomainIcon.cshtml")]
     [global::System.Runtime.CompilerServices.CreateNewOnMetadataUpdateAttribute]

@@ -1,3 +1,4 @@
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Portal_Views_CmsTest_CmsElementTest), @"mvc.1.0.view", @"/Portal/Views/CmsTest/CmsElementTest.cshtml")]
 namespace AspNetCoreGeneratedDocument
 {
     using System;
@@ -19,8 +20,6 @@ namespace AspNetCoreGeneratedDocument
     using global::Microsoft.Extensions.Hosting;
     using global::Microsoft.Extensions.Logging;
     using global::Microsoft.AspNetCore.Mvc;
-    using QuaraNo.Cms.Models;
-    using QuaraNo.Cms.Portal.Models;
     // </_ViewImports.cshtml>
     #nullable restore
     #line 1 "/Portal/Views/CmsTest/CmsElementTest.cshtml"
@@ -52,7 +51,6 @@ namespace AspNetCoreGeneratedDocument
     #nullable disable
     #nullable restore
     #line 5 "/Portal/Views/CmsTest/CmsElementTest.cshtml"
-    using QuaraNo.Cms.Portal.Icons;
 
 #line default
 #line hidden

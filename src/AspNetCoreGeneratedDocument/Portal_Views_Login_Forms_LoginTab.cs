@@ -1,3 +1,4 @@
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Portal_Views_Login_Forms_LoginTab), @"mvc.1.0.view", @"/Portal/Views/Login/Forms/LoginTab.cshtml")]
 #pragma warning disable 1591
 
 namespace AspNetCoreGeneratedDocument
@@ -17,14 +18,12 @@ using QuaraNo.Cms;
 #nullable disable
     #nullable restore
     #line 2 "/Portal/Views/_ViewImports.cshtml"
-using QuaraNo.Cms.Reflection;
 
 #line default
 #line hidden
 #nullable disable
     #nullable restore
     #line 3 "/Portal/Views/_ViewImports.cshtml"
-using QuaraNo.Cms.Helpers;
 
 #line default
 #line hidden
@@ -63,7 +62,6 @@ using System;
 #nullable disable
     #nullable restore
     #line 9 "/Portal/Views/_ViewImports.cshtml"
-using QuaraNo.Cms.Web;
 
 #line default
 #line hidden
@@ -77,7 +75,6 @@ using QuaraNo.Cms.Portal.Controllers;
 #nullable disable
     #nullable restore
     #line 11 "/Portal/Views/_ViewImports.cshtml"
-using QuaraNo.Extensions;
 
 #line default
 #line hidden
@@ -98,7 +95,6 @@ using QuaraNo.Cms.Html;
 #nullable disable
     #nullable restore
     #line 14 "/Portal/Views/_ViewImports.cshtml"
-using QuaraNo.Net;
 
 #line default
 #line hidden

@@ -1,3 +1,4 @@
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(AspNetCoreGeneratedDocument.Portal_Views_CmsError_Incompatible), @"mvc.1.0.view", @"/Portal/Views/CmsError/Incompatible.cshtml")]
 #pragma warning disable 1591
 
 namespace AspNetCoreGeneratedDocument
@@ -9,7 +10,6 @@ namespace AspNetCoreGeneratedDocument
     using QuaraNo.Cms;
     #line hidden
     #line 3 "E:\Data\TFS\BelviDex\trunk\Src\QuaraNo.Cms.Portal\Views\CmsError\Incompatible.cshtml"
-    using QuaraNo.Cms.Mime;
 
     #line default
     #line hidden
@@ -19,7 +19,6 @@ namespace AspNetCoreGeneratedDocument
     #line default
     #line hidden
     #line 1 "E:\Data\TFS\BelviDex\trunk\Src\QuaraNo.Cms.Portal\Views\CmsError\Incompatible.cshtml"
-    using QuaraNo.Cms.Portal.Rendering.ErrorPage;
 
     #line default
     #line hidden

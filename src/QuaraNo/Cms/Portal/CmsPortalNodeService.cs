@@ -7,7 +7,6 @@ using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Controllers;
 using QuaraNo.Cms.EndPoints;
 using QuaraNo.Cms.Entities;
-using QuaraNo.Cms.Helpers;
 using QuaraNo.Cms.Nodes;
 using QuaraNo.Cms.Portal.Common;
 using QuaraNo.Cms.Portal.Common.PortalHelper;

@@ -16,7 +16,6 @@ using QuaraNo.Cms.Cookies.AcceptCookie;
 using QuaraNo.Cms.CSP;
 using QuaraNo.Cms.ErrorHandling;
 using QuaraNo.Cms.Html;
-using QuaraNo.Cms.Login;
 using QuaraNo.Cms.Portal.Common;
 using QuaraNo.Cms.Portal.Common.Dashboard;
 using QuaraNo.Cms.Portal.Common.ExceptionHandling;

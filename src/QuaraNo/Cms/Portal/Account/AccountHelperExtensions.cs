@@ -4,7 +4,6 @@ using System.Linq;
 
 using QuaraNo.Cms.Account;
 using QuaraNo.Cms.Entities;
-using QuaraNo.Cms.Extensions.RequestContext;
 using QuaraNo.Orm;
 using QuaraNo.Orm.Entities;
 

@@ -1,7 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 
 using QuaraNo.Cms.Account;
-using QuaraNo.Common.Mimetype;
 
 namespace QuaraNo.Cms.Portal.Account
 {

@@ -12,26 +12,18 @@ using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Controllers;
 using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.Session;
-using QuaraNo.Cms.Session.Websocket;
 using QuaraNo.Common;
 using QuaraNo.Common.Caching;
-using QuaraNo.Common.Collections;
-using QuaraNo.Common.Convert;
 using QuaraNo.Common.Extensions;
 using QuaraNo.Common.IO;
 using QuaraNo.Common.Imaging;
 using QuaraNo.Common.Validation;
 using QuaraNo.Orm.Entities;
 
-using QuaraNo.Common.Logging;
 using QuaraNo.Cms.Authentication;
-using QuaraNo.Cms.Models;
 using QuaraNo.Cms.Account;
 using QuaraNo.Cms.Portal.Account;
-using QuaraNo.Cms.StaticFileCaching;
 using Microsoft.Extensions.DependencyInjection;
-using QuaraNo.Cms.AccountEvent;
-using QuaraNo.Cms.Tracker;
 using QuaraNo.Cms.TrackMutations;
 
 namespace QuaraNo.Cms.Portal.Controllers

@@ -5,7 +5,6 @@ using QuaraNo.Cms;
 using QuaraNo.Cms.Authentication;
 using QuaraNo.Cms.Controllers;
 using QuaraNo.Cms.Session;
-using QuaraNo.Cms.Session.Websocket;
 
 namespace QuaraNo.Cms.Portal.Controllers
 {

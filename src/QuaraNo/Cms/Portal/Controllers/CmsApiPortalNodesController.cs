@@ -4,10 +4,8 @@ using Microsoft.Extensions.Primitives;
 using QuaraNo.Cms.Authentication;
 using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Controllers;
-using QuaraNo.Cms.Http;
 using QuaraNo.Cms.Nodes;
 using QuaraNo.Common;
-using QuaraNo.Common.Services;
 using QuaraNo.Orm;
 
 namespace QuaraNo.Cms.Portal.Controllers;

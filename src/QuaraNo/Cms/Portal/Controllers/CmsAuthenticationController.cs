@@ -1,8 +1,6 @@
 using QuaraNo.Cms.Account;
 using QuaraNo.Cms.Authentication;
 using QuaraNo.Cms.Controllers;
-using QuaraNo.Cms.Extensions.RequestContext;
-using QuaraNo.Cms.Models;
 using QuaraNo.Cms.Portal.Account;
 using Microsoft.AspNetCore.Mvc;
 using QuaraNo.Cms.Portal.Common.Authorization;

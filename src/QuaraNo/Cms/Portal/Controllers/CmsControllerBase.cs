@@ -7,7 +7,6 @@ using QuaraNo.Cms.Routing;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Routing;
 using Microsoft.AspNetCore.Routing.Template;
-using QuaraNo.Cms.Context;
 using QuaraNo.Common.Formatting;
 using QuaraNo.Common.IO;
 using QuaraNo.Common.Threading;

@@ -3,7 +3,6 @@ using System.Linq;
 using QuaraNo.Cms.Controllers;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
-using QuaraNo.Cms.Context;
 using QuaraNo.Cms.Cookies;
 using QuaraNo.Cms.Cookies.AcceptCookie;
 using QuaraNo.Cms.Requests;

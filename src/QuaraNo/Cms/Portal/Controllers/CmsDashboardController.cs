@@ -1,15 +1,10 @@
 using QuaraNo.Cms.Authentication;
-using QuaraNo.Cms.Context;
 using QuaraNo.Cms.Controllers;
 using QuaraNo.Cms.Entities;
-using QuaraNo.Cms.RenderTypes.Json;
 using Microsoft.AspNetCore.Mvc;
 using System.ComponentModel.DataAnnotations;
 using Newtonsoft.Json;
-using QuaraNo.Cms.Attributes.Validation;
-using QuaraNo.Cms.Extensions;
 using QuaraNo.Cms.Nodes;
-using QuaraNo.Cms.Middleware.Extensions;
 using QuaraNo.Cms.MonitorExecution;
 using QuaraNo.Cms.Requests;
 

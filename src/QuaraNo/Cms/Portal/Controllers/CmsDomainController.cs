@@ -11,16 +11,12 @@ using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.Html;
 using QuaraNo.Cms.Lucene;
 using QuaraNo.Cms.Nodes;
-using QuaraNo.Cms.Pages;
 using QuaraNo.Cms.Portal.Common.ServiceWorker;
 using QuaraNo.Cms.Portal.Domain;
 using QuaraNo.Cms.Session;
 using QuaraNo.Cms.Validation;
 using QuaraNo.Common;
-using QuaraNo.Common.Exceptions;
 using QuaraNo.Common.Lucene;
-using QuaraNo.Common.Lucene.Controllers;
-using QuaraNo.Common.Mimetype;
 using QuaraNo.Orm.Entities;
 
 namespace QuaraNo.Cms.Portal.Controllers

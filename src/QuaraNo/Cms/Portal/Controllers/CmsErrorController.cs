@@ -4,7 +4,6 @@ using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.Nodes;
 using QuaraNo.Cms.Resources;
 using QuaraNo.Cms.Session;
-using QuaraNo.Cms.Extensions.RequestContext;
 using QuaraNo.Common;
 using QuaraNo.Common.Extensions;
 using QuaraNo.Common.Lucene;

@@ -2,9 +2,7 @@ using System;
 using Microsoft.AspNetCore.Mvc;
 using QuaraNo.Cms.Activities;
 using QuaraNo.Cms.Common;
-using QuaraNo.Cms.Logger;
 using QuaraNo.Common;
-using QuaraNo.Common.Mimetype;
 
 namespace QuaraNo.Cms.Portal.Controllers
 {

@@ -1,17 +1,12 @@
-using QuaraNo.Cms.Error;
 using QuaraNo.Cms.Threading;
 using QuaraNo.Cms.MonitorExecution;
-using QuaraNo.Cms.Notifications;
 using QuaraNo.Cms.Portal.Logging;
 using QuaraNo.Cms.Validation;
 
 using QuaraNo.Cms.Controllers;
 
-using QuaraNo.Cms.Common.Models;
-using QuaraNo.Cms.Common.Services;
 
 using QuaraNo.Common;
-using QuaraNo.Common.Convert;
 using QuaraNo.Common.Threading;
 
 using System;

@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Mvc;
 
 using QuaraNo.Cms.Common;
 using System.Linq;
-using QuaraNo.Cms.Common.Services;
 
 using QuaraNo.Cms.Authentication;
 

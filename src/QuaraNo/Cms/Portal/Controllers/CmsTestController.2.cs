@@ -10,7 +10,6 @@ using QuaraNo.Common;
 using QuaraNo.Cms.Authentication;
 using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Controllers;
-using QuaraNo.Cms.Exceptions;
 using QuaraNo.Cms.MonitorExecution;
 using QuaraNo.Cms.Portal.Common;
 using QuaraNo.Cms.Requests;

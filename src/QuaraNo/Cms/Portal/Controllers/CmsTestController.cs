@@ -1,4 +1,3 @@
-using LiteDB;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.ApplicationParts;
@@ -23,10 +22,8 @@ using QuaraNo.Cms.Cookies.AcceptCookie;
 using QuaraNo.Cms.CSP;
 using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.ErrorHandling;
-using QuaraNo.Cms.Extensions.RequestContext;
 using QuaraNo.Cms.Media;
 using QuaraNo.Cms.Media.FileCache;
-using QuaraNo.Cms.Models;
 using QuaraNo.Cms.MonitorExecution;
 using QuaraNo.Cms.Nodes;
 using QuaraNo.Cms.Portal.Common;
@@ -39,9 +36,7 @@ using QuaraNo.Cms.Session;
 using QuaraNo.Cms.Signals;
 using QuaraNo.Cms.Smtp;
 using QuaraNo.Common;
-using QuaraNo.Common.Convert;
 using QuaraNo.Common.Mail;
-using QuaraNo.Common.Mimetype;
 using QuaraNo.Orm;
 using QuaraNo.Orm.Entities;
 using System.Text;
@@ -583,7 +578,7 @@ namespace QuaraNo.Cms.Portal.Controllers
             var result = new ContentResult()
             {
                 Content = System.IO.File.ReadAllText(fileInfo.FullName),
-                ContentType = Mimetypes.Text.Xml + "; charset=utf-8"
+                ContentType = QuaraNo.Common.Mimetypes.Text.Xml + "; charset=utf-8"
             };
 
             return result;

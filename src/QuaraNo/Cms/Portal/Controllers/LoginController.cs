@@ -10,7 +10,6 @@ using QuaraNo.Cms.Account;
 using QuaraNo.Cms.Activities;
 using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Controllers;
-using QuaraNo.Cms.Extensions;
 using QuaraNo.Cms.Logging;
 using QuaraNo.Cms.Session;
 using QuaraNo.Cms.Smtp;

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Mvc;
 using QuaraNo.Cms.Session;
 using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Controllers;
-using QuaraNo.Cms.Options;
 
 namespace QuaraNo.Cms.Portal.Controllers
 {

@@ -6,7 +6,6 @@ using QuaraNo.Cms.Logging;
 using QuaraNo.Cms.Portal.Common;
 using QuaraNo.Cms.Portal.Common.ListArticles;
 using QuaraNo.Common;
-using QuaraNo.Common.Convert;
 
 namespace QuaraNo.Cms.Portal.Logging;
 

@@ -7,8 +7,6 @@ using QuaraNo.Cms.MarkdownParser;
 using QuaraNo.Cms.Nodes;
 using QuaraNo.Cms.TrackMutations;
 using QuaraNo.Orm.Entities;
-using QuaraNo.Common.Collections;
-using QuaraNo.Common.Convert;
 using QuaraNo.Orm;
 
 namespace QuaraNo.Cms.Portal.Nodes;

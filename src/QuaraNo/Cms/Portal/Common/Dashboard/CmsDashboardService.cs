@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using QuaraNo.Cms.Authentication;
-using QuaraNo.Cms.Extensions.RequestContext;
 
 using Microsoft.Extensions.DependencyInjection;
 

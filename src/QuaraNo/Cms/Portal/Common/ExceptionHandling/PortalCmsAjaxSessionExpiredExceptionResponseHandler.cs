@@ -4,8 +4,6 @@ using QuaraNo.Cms.Controllers.Extensions;
 using QuaraNo.Cms.ErrorHandling;
 using QuaraNo.Cms.Portal.Controllers;
 using QuaraNo.Cms.Session;
-using QuaraNo.Common.Configuration;
-using QuaraNo.Common.Mimetype;
 
 namespace QuaraNo.Cms.Portal.Common.ExceptionHandling
 {

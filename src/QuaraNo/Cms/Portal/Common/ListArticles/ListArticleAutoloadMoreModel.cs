@@ -1,23 +1,17 @@
-using QuaraNo.Cms.AutoloadMore.UrlProcessing.Search;
 using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.Nodes;
 using QuaraNo.Common;
 using QuaraNo.Common.Extensions;
-using QuaraNo.Common.InflectorExtension;
 
 namespace QuaraNo.Cms.Portal.Common.ListArticles
 {
     using System.ComponentModel.DataAnnotations;
     using System.Linq;
-    using QuaraNo.Cms.AutoloadMore.UrlProcessing;
     using QuaraNo.Cms.Common;
     using QuaraNo.Cms.Entities;
     using QuaraNo.Common;
     using QuaraNo.Orm;
     using QuaraNo.Orm.Entities;
-    using QuaraNo.Cms.AutoloadMore.UrlProcessing.User;
-    using QuaraNo.Cms.AutoloadMore.UrlProcessing.Search;
-    using QuaraNo.Cms.AutoloadMore.UrlProcessing.Articles;
 
     /// <summary>
     /// Autoload for ListArticles

@@ -3,7 +3,6 @@ using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.Nodes;
 using QuaraNo.Common;
 using QuaraNo.Common.Extensions;
-using QuaraNo.Common.InflectorExtension;
 
 namespace QuaraNo.Cms.Portal.Common.ListArticles
 {
@@ -12,7 +11,6 @@ namespace QuaraNo.Cms.Portal.Common.ListArticles
     using System.ComponentModel.DataAnnotations;
     using System.Linq;
     using QuaraNo.Cms.Entities;
-    using QuaraNo.Cms.Models;
     using QuaraNo.Orm;
     using QuaraNo.Orm.Entities;
 

@@ -1,7 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 
 using QuaraNo.Cms.Entities;
-using QuaraNo.Cms.NodeLists;
 
 namespace QuaraNo.Cms.Portal.Common.ListArticles
 {

@@ -351,17 +351,14 @@ public class ListNodeService : IListNodeService
             throw new Exception("Path for url is missing");
         }
 
-        // Only InvalidDomain stops the save. NoDomainFound and Unknown are accepted the same as
-        // Valid.
+        // Only DomainConflictPath stops the save; every other result is accepted.
         var isUniquePath = SiteStructureHelper.ValidateUniquePathForDomain(entityHelper, entity);
 
         switch (isUniquePath)
         {
-            case CmsPathValidation.InvalidDomain:
+            case eNodesTreeConflictType.DomainConflictPath:
                 throw new Exception("Path exists in domain");
-            case CmsPathValidation.NoDomainFound:
-            case CmsPathValidation.Unknown:
-            case CmsPathValidation.Valid:
+            default:
                 break;
         }
 

@@ -9,8 +9,6 @@ using QuaraNo.Common;
 using QuaraNo.Common.Caching;
 using QuaraNo.Common.Schedular;
 using QuaraNo.Common.Threading;
-using QuaraNo.Cms.Services;
-using QuaraNo.Cms.Extensions;
 using QuaraNo.Cms.EndPoints;
 using Microsoft.AspNetCore.Mvc;
 using QuaraNo.Cms.HtmlExtensions;

@@ -12,7 +12,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.DependencyInjection;
 using QuaraNo.Cms.Controllers.Attributes;
 using QuaraNo.Cms.Entities;
-using QuaraNo.Cms.Extensions;
 using QuaraNo.Cms.Html;
 using QuaraNo.Cms.Nodes;
 using QuaraNo.Cms.Portal.Common.ListArticles;

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Mvc.TagHelpers;
 using System.Text.Encodings.Web;
 using QuaraNo.Cms.BBCode.TagSets.CmsTagset;
 using QuaraNo.Cms.Common;
-using QuaraNo.Cms.Extensions;
 using QuaraNo.Cms.Nodes;
 
 namespace QuaraNo.Cms.Portal.Common.Rss

@@ -1,7 +1,6 @@
 using System;
 using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.Portal.Nodes;
-using QuaraNo.Cms.Services;
 using QuaraNo.Orm.Entities;
 
 namespace QuaraNo.Cms.Portal.Common.ServiceWorker {

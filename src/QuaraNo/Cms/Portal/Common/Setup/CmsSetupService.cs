@@ -1,4 +1,3 @@
-using LiteDB;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -7,10 +6,8 @@ using QuaraNo.Cms.Activities;
 using QuaraNo.Cms.Authentication;
 using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Entities;
-using QuaraNo.Cms.Models;
 using QuaraNo.Cms.Nodes;
 using QuaraNo.Cms.Portal.Nodes;
-using QuaraNo.Cms.Services;
 using QuaraNo.Orm.Entities;
 
 namespace QuaraNo.Cms.Portal.Common.Setup
@@ -216,7 +213,7 @@ namespace QuaraNo.Cms.Portal.Common.Setup
                                 FkView=viewDefault.Id
                             }
                         }
-                });
+                }, CmsAuthorizationRoles.Administrator);
 
                 // content node
                 uint fkDefaultArticle = nodeHelper.SaveNode(helper, requestContext, new NodeModel
@@ -229,7 +226,7 @@ namespace QuaraNo.Cms.Portal.Common.Setup
                     Prio = 1,
                     PkId = fkDefaultProfile,
                     Url= "hello-world"
-                });
+                }, CmsAuthorizationRoles.Administrator);
 
                 // Set last because the article Id only exists now; the domain is saved again only
                 // when this changed it.

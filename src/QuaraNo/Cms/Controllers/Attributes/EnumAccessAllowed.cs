@@ -1,0 +1,9 @@
+namespace QuaraNo.Cms.Controllers.Attributes
+{
+    public enum EnumAccessAllowed
+    {
+        Allowed,
+        NotSignedIn,
+        NotAuthorized,
+    }
+}

@@ -1,0 +1,7 @@
+namespace QuaraNo.Cms.Html
+{
+    public enum NpmPackage
+    {
+        Sortable,
+    }
+}

@@ -1,0 +1,9 @@
+namespace QuaraNo.Cms.Portal
+{
+    /// <summary>
+    /// Events of the portal, one instance for the process.
+    /// </summary>
+    public class PortalEvents
+    {
+    }
+}

@@ -1,0 +1,195 @@
+using System.Reflection;
+using System.Text;
+using Microsoft.Extensions.Logging;
+using MySqlConnector;
+using QuaraNo.Orm;
+
+namespace QuaraNo.Orm.Entities
+{
+    /// <summary>
+    /// Creates the tables, missing columns and indexes described by the XxxFields classes.
+    /// Column types: uint INT UNSIGNED, int INT, short SMALLINT, long BIGINT, bool TINYINT(1), enum
+    /// INT, DateTime DATETIME, TimeSpan TIME, decimal DECIMAL(18,4), double DOUBLE, Guid CHAR(36);
+    /// string VARCHAR(Length) up to 1000, TEXT/MEDIUMTEXT/LONGTEXT above; a string without Length
+    /// is VARCHAR(255) when indexed, else TEXT.
+    /// </summary>
+    internal static class EntitySchemaBuilder
+    {
+        public static void CreateSchema(IEntityProviderHandler provider, IEnumerable<Assembly> assemblies)
+        {
+            var logger = (provider as EntityProviderHandler)?.Logger;
+            var tables = FindTables(assemblies);
+            EnsureDatabase(provider, logger);
+
+            using var connection = provider.CreateConnection();
+            connection.Open();
+            foreach (var table in tables)
+            {
+                var existingColumns = ReadNames(connection, "SELECT COLUMN_NAME FROM information_schema.COLUMNS WHERE TABLE_SCHEMA = DATABASE() AND TABLE_NAME = @t", table.Name);
+                if (existingColumns.Count == 0)
+                {
+                    Execute(connection, CreateTableSql(table), logger);
+                }
+                else
+                {
+                    foreach (var field in table.Fields.Where(f => !existingColumns.Contains(f.Name)))
+                        Execute(connection, $"ALTER TABLE {SqlContext.Quote(table.Name)} ADD COLUMN {ColumnSql(table, field)}", logger);
+                }
+
+                var existingIndexes = ReadNames(connection, "SELECT DISTINCT INDEX_NAME FROM information_schema.STATISTICS WHERE TABLE_SCHEMA = DATABASE() AND TABLE_NAME = @t", table.Name);
+                foreach (var index in table.Indexes.Where(i => !existingIndexes.Contains(i.Key)))
+                {
+                    var columns = string.Join(", ", index.Value.Select(f => SqlContext.Quote(f.Name) + (IsText(table, f) ? "(191)" : "")));
+                    Execute(connection, $"CREATE INDEX {SqlContext.Quote(index.Key)} ON {SqlContext.Quote(table.Name)} ({columns})", logger);
+                }
+            }
+        }
+
+        /// <summary>The tables of every non-abstract EntityFieldsBase&lt;T&gt; subclass.</summary>
+        public static List<EntityTableInfo> FindTables(IEnumerable<Assembly> assemblies)
+        {
+            var orm = typeof(EntityFieldsBase<>).Assembly;
+            var rv = new List<EntityTableInfo>();
+            foreach (var assembly in assemblies.Distinct())
+            {
+                if (assembly != orm && !assembly.GetReferencedAssemblies().Any(a => a.Name == orm.GetName().Name))
+                    continue;
+                Type[] types;
+                try
+                {
+                    types = assembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException e)
+                {
+                    types = e.Types.Where(t => t != null).ToArray();
+                }
+                foreach (var type in types.Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters))
+                {
+                    for (var b = type.BaseType; b != null; b = b.BaseType)
+                    {
+                        if (b.IsGenericType && b.GetGenericTypeDefinition() == typeof(EntityFieldsBase<>))
+                        {
+                            if (b.GetProperty("Table", BindingFlags.Public | BindingFlags.Static)?.GetValue(null) is EntityTableInfo table && !rv.Contains(table))
+                                rv.Add(table);
+                            break;
+                        }
+                    }
+                }
+            }
+            return rv;
+        }
+
+        public static string CreateTableSql(EntityTableInfo table)
+        {
+            var sb = new StringBuilder("CREATE TABLE IF NOT EXISTS ").Append(SqlContext.Quote(table.Name)).Append(" (");
+            sb.Append(string.Join(", ", table.Fields.Select(f => ColumnSql(table, f))));
+            var keys = table.Fields.Where(f => f.PrimaryKey).ToList();
+            if (keys.Count > 0)
+                sb.Append(", PRIMARY KEY (").Append(string.Join(", ", keys.Select(k => SqlContext.Quote(k.Name)))).Append(')');
+            sb.Append(") ENGINE=InnoDB DEFAULT CHARSET=utf8mb4 COLLATE=utf8mb4_unicode_ci");
+            return sb.ToString();
+        }
+
+        public static string ColumnSql(EntityTableInfo table, iMetaDataField field)
+        {
+            var sb = new StringBuilder(SqlContext.Quote(field.Name)).Append(' ').Append(ColumnType(table, field));
+            sb.Append(field.Null && !field.PrimaryKey ? " NULL" : " NOT NULL");
+            if (field.AutoGenerated)
+            {
+                sb.Append(" AUTO_INCREMENT");
+                // A generated column that is no primary key still needs a key of its own.
+                if (!field.PrimaryKey)
+                    sb.Append(" UNIQUE");
+            }
+            return sb.ToString();
+        }
+
+        private static bool IsIndexed(EntityTableInfo table, iMetaDataField field) => field.PrimaryKey || table.Indexes.Values.Any(i => i.Contains(field));
+
+        private static bool IsText(EntityTableInfo table, iMetaDataField field) => ColumnType(table, field).EndsWith("TEXT", StringComparison.Ordinal);
+
+        public static string ColumnType(EntityTableInfo table, iMetaDataField field)
+        {
+            var type = Nullable.GetUnderlyingType(field.FieldType) ?? field.FieldType;
+            if (type.IsEnum)
+                return Type.GetTypeCode(Enum.GetUnderlyingType(type)) switch
+                {
+                    TypeCode.UInt32 or TypeCode.UInt64 or TypeCode.Int64 => "BIGINT",
+                    _ => "INT",
+                };
+            switch (Type.GetTypeCode(type))
+            {
+                case TypeCode.Boolean: return "TINYINT(1)";
+                case TypeCode.Byte: return "TINYINT UNSIGNED";
+                case TypeCode.SByte: return "TINYINT";
+                case TypeCode.Int16: return "SMALLINT";
+                case TypeCode.UInt16: return "SMALLINT UNSIGNED";
+                case TypeCode.Int32: return "INT";
+                case TypeCode.UInt32: return "INT UNSIGNED";
+                case TypeCode.Int64: return "BIGINT";
+                case TypeCode.UInt64: return "BIGINT UNSIGNED";
+                case TypeCode.Single: return "FLOAT";
+                case TypeCode.Double: return "DOUBLE";
+                case TypeCode.Decimal: return "DECIMAL(18,4)";
+                case TypeCode.DateTime: return "DATETIME";
+                case TypeCode.Char: return "CHAR(1)";
+                case TypeCode.String:
+                    if (field.Length <= 0)
+                        return IsIndexed(table, field) ? "VARCHAR(255)" : "TEXT";
+                    if (field.Length <= 1000)
+                        return $"VARCHAR({field.Length})";
+                    if (field.Length <= 65535)
+                        return "TEXT";
+                    return field.Length <= 16777215 ? "MEDIUMTEXT" : "LONGTEXT";
+            }
+            if (type == typeof(TimeSpan))
+                return "TIME";
+            if (type == typeof(DateTimeOffset))
+                return "DATETIME";
+            if (type == typeof(Guid))
+                return "CHAR(36)";
+            if (type == typeof(byte[]))
+                return field.Length > 0 && field.Length <= 65535 ? "BLOB" : "LONGBLOB";
+            throw new NotSupportedException($"No column type for {field.FieldType} ({table.Name}.{field.Name})");
+        }
+
+        /// <summary>Creates the connection string's database when it does not exist yet.</summary>
+        private static void EnsureDatabase(IEntityProviderHandler provider, ILogger logger)
+        {
+            try
+            {
+                using var connection = provider.CreateConnection();
+                connection.Open();
+            }
+            catch (MySqlException e) when (e.ErrorCode == MySqlErrorCode.UnknownDatabase)
+            {
+                var builder = new MySqlConnectionStringBuilder(provider.CreateConnection().ConnectionString);
+                var database = builder.Database;
+                builder.Database = string.Empty;
+                using var connection = new MySqlConnection(builder.ConnectionString);
+                connection.Open();
+                Execute(connection, $"CREATE DATABASE IF NOT EXISTS {SqlContext.Quote(database)} CHARACTER SET utf8mb4 COLLATE utf8mb4_unicode_ci", logger);
+            }
+        }
+
+        private static HashSet<string> ReadNames(MySqlConnection connection, string sql, string table)
+        {
+            var rv = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            using var command = connection.CreateCommand();
+            command.CommandText = sql;
+            command.Parameters.AddWithValue("@t", table);
+            using var reader = command.ExecuteReader();
+            while (reader.Read())
+                rv.Add(reader.GetString(0));
+            return rv;
+        }
+
+        private static void Execute(MySqlConnection connection, string sql, ILogger logger)
+        {
+            logger?.LogInformation("Schema: {sql}", sql);
+            using var command = connection.CreateCommand();
+            command.CommandText = sql;
+            command.ExecuteNonQuery();
+        }
+    }
+}
