@@ -166,10 +166,10 @@ namespace AspNetCoreGeneratedDocument
                         WriteLiteral("\",\n                     form: function () { return $form.resolveForm(\"domainServiceWorker\"); }\n                });\n                \n");
 #nullable restore
 #line 123 "E:\Data\TFS\BelviDex\trunk\Src\QuaraNo.Cms.Portal\Views\CmsDomain\Forms\DomainTabs.cshtml"
-                 // Extension tabs for the Bottom location are serialized into the script. They are
-                 // added only for an existing domain, and after all built-in tabs, so they always
-                 // appear last.
-                 var extenders = @Html.GetTabExtensions(CmsExtenderViewLocation.Bottom); 
+                 // Extension tabs for the DomainTabs location (where Domain.cshtml registers their
+                 // forms) are serialized into the script. They are added only for an existing domain,
+                 // and after all built-in tabs, so they always appear last.
+                 var extenders = @Html.GetTabExtensions(CmsExtenderViewLocation.DomainTabs); 
 
 #line default
 #line hidden

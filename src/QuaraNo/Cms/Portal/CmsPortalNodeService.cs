@@ -132,6 +132,9 @@ namespace QuaraNo.Cms.Portal
                                              n.Parent = root;
                                          return n;
                                      }).Cast<SiteNode>().OrderBy(n => n.Prio.GetValueOrDefault(1)).ToList();
+                    pn.TabGroups[tabGroup.Key] = root;
+                    foreach (var n in root.Children)
+                        pn.GroupByNode[n] = root;
                 }
             }
 

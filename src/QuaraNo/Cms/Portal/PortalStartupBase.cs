@@ -107,6 +107,8 @@ namespace QuaraNo.Cms.Portal
             services.AddScoped<SelectListHelper>();
             services.AddSingleton<PortalCmsRequestExceptionErrorPageHandler>();
             services.AddSingleton<PortalCmsResponseTypeHandler>();
+            services.AddSingleton<PortalCmsSessionExpireHelper>();
+            services.AddSingleton<PortalCmsAjaxSessionExpiredExceptionResponseHandler>();
             services.AddSingleton<CmsCachedIRouter>();
             services.AddTransient<RssContentParser>();
             services.AddSingleton<ICmsRssFeedService, CmsRssFeedService>();
@@ -282,6 +284,7 @@ namespace QuaraNo.Cms.Portal
             // ICmsExceptionHandler, CmsDefaultViews and both handlers must be registered here; a
             // missing handler or view service throws NullReferenceException.
             applicationServices.GetService<ICmsExceptionHandler>().ExceptionHandlerContainer
+                .Add(applicationServices.GetService<PortalCmsAjaxSessionExpiredExceptionResponseHandler>())
                 .Add(applicationServices.GetService<PortalCmsResponseTypeHandler>())
                 .Add(applicationServices.GetService<PortalCmsRequestExceptionErrorPageHandler>());
         }

@@ -87,7 +87,7 @@ namespace QuaraNo.Cms.Portal
 
                 // A row without a matching limit comes back from the left outer join with a null
                 // limit id; only such rows are skipped, so a schedule with no limits still loads.
-                uint? fkSchedularLimit = values.ByField<uint>(QuaraNo.Cms.Entities.CmsSchedularLimitFields.Id);
+                uint? fkSchedularLimit = values.ByField<uint?>(QuaraNo.Cms.Entities.CmsSchedularLimitFields.Id);
 
                 if (fkSchedularLimit != null)
                 {

@@ -109,7 +109,7 @@ namespace QuaraNo.Cms.Portal.Account
           case OverviewSorting.Origin:
             subQ2.AddOrder(AccountFields.Origin, pager.SortDirection)
                  .AddOrder(AccountFields.Name, pager.SortDirection)
-                 .AddGroup(AccountFields.DateAccess)
+                 .AddGroup(AccountFields.Origin)
                  .AddGroup(AccountFields.Name);
             break;
           case OverviewSorting.DateAccess:

@@ -456,6 +456,7 @@ namespace QuaraNo.Cms.Portal.Controllers
                         // Progress -1 marks a failed run for the poller, with the exception
                         // message in Error.
                         resultError.Progress = -1;
+                        resultError.Save(newContext);
                     }
                 }
             });

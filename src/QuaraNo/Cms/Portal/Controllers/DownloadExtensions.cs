@@ -69,6 +69,7 @@ namespace QuaraNo.Cms.Portal.Controllers
             {
                 writer.Write(Newtonsoft.Json.JsonConvert.SerializeObject(model));
             }
+            stream.Position = 0;
             var r= helper.Add(new MemoryStreamDownload(request.Session, $"{model.GetType().Name}-{DateTime.Now.ToTimestamp()}.json", stream));
             return r;
         }

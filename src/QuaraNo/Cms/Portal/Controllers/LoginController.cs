@@ -615,6 +615,8 @@ namespace QuaraNo.Cms.Portal.Controllers
                 return Json(response);
             }
 
+            // The link is used now: GetActivityByKey refuses it from here on.
+            requestPasswordChangeActivity.SetProgress(RequestContext);
             response.Message = RequestContext.CmsMessages("PasswordChangedPleaseLogin");
             // After a change the user goes to the activity's redirect, or to the login page.
             response.Redirect = requestPasswordChangeActivity.Redirect ?? Url.Action<LoginController>(c => c.Login());

@@ -546,19 +546,19 @@ public class DomainHelper
 
             // The domain row and its linked DNS, role, authorization, node profile and account
             // rows are removed in one transaction.
-            entityHelper.Delete(domain);
             entityHelper.DeleteEntities<DomainDnsEntity>(DomainDnsFields.FkDomain == model.Id);
             entityHelper.DeleteEntities<DomainAuthorizationRolesEntity>(DomainAuthorizationRolesFields.FkDomain == model.Id);
             entityHelper.DeleteEntities<AuthorizationEntity>(AuthorizationFields.FkDomain == model.Id);
             entityHelper.DeleteEntities<NodeProfileEntity>(NodeProfileFields.FkDomain == model.Id);
-            // Accounts are found by joining from the domain through AccountDomain. The domain row
-            // is deleted earlier inside the same transaction.
+            // Accounts are found by joining from the domain through AccountDomain, so the domain
+            // row is deleted after them, inside the same transaction.
             entityHelper.DeleteEntities<AccountEntity>(
                 new Query(DomainFields.Table)
                     .AddJoin(DomainFields.Relations.AccountDomain)
                     .AddJoin(AccountDomainFields.Relations.Account)
                     .AddCondition(DomainFields.Id == model.Id)
             );
+            entityHelper.Delete(domain);
 
             // The log entry and the mutation are written inside the transaction, so they are
             // committed together with the deletes.

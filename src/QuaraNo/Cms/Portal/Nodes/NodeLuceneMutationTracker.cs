@@ -117,8 +117,8 @@ public class NodeLuceneMutationTracker : DefaultMutationHandler<NodeEntity> {
         }
         break;
       case TypeOfMutation.Delete:
-        // The node row is already gone, so the document is removed by the mutation's own id.
-        this.LuceneIndex.DeleteFromIndex(new NodeSearchModel() { NodeID = mutation.Id.Value });
+        // The node row is already gone, so the document is removed by the node id the mutation carries.
+        this.LuceneIndex.DeleteFromIndex(new NodeSearchModel() { NodeID = mutation.FkMutation });
         break;
     }
 

@@ -30,7 +30,7 @@ namespace QuaraNo.Cms.Portal.Common.ListArticles
         /// Nullable with Required, so an absent value is a validation error rather than 0.
         /// </summary>
         [Required]
-        [NodeField(NodeFieldIndex.FkNode)]
+        [NodeField(NodeFieldIndex.PkId)]
         public uint? NodeId { get; set; }
 
         // the default media is excluded from packages
