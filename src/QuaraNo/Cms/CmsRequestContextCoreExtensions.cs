@@ -63,27 +63,32 @@ namespace QuaraNo.Cms
         /// </summary>
         public static IUrlHelper UrlHelper(this CmsRequestContext requestContext)
         {
-            return requestContext.Storage(() =>
+            var stored = requestContext.Storage<IUrlHelper>();
+            if (stored != null)
             {
-                var factory = requestContext.GetService<IUrlHelperFactory>();
-                var httpContext = (requestContext as CmsOnlineRequestContext)?.HttpContext;
-                if (httpContext == null)
-                {
-                    httpContext = new DefaultHttpContext() { RequestServices = requestContext.Services };
-                    httpContext.Request.Scheme = "https";
-                    httpContext.Request.Host = new HostString(requestContext.DomainDns?.Dns ?? "localhost");
-                }
+                return stored;
+            }
 
+            var factory = requestContext.GetService<IUrlHelperFactory>();
+            var httpContext = (requestContext as CmsOnlineRequestContext)?.HttpContext;
+            if (httpContext == null)
+            {
+                httpContext = new DefaultHttpContext() { RequestServices = requestContext.Services };
+                httpContext.Request.Scheme = "https";
+                httpContext.Request.Host = new HostString(requestContext.DomainDns?.Dns ?? "localhost");
                 // With an endpoint the link generator of endpoint routing makes the URLs.
-                if (httpContext.GetEndpoint() == null)
-                {
-                    httpContext.SetEndpoint(new Endpoint(null, EndpointMetadataCollection.Empty, "local"));
-                }
+                httpContext.SetEndpoint(new Endpoint(null, EndpointMetadataCollection.Empty, "local"));
+            }
 
-                var actionContext = new ActionContext(httpContext, httpContext.GetRouteData() ?? new RouteData(), new ActionDescriptor());
+            var actionContext = new ActionContext(httpContext, httpContext.GetRouteData() ?? new RouteData(), new ActionDescriptor());
+            var urlHelper = factory.GetUrlHelper(actionContext);
+            // Before routing (no endpoint yet) the helper is not kept: it could not make action URLs.
+            if (httpContext.GetEndpoint() != null)
+            {
+                requestContext.Storage(urlHelper);
+            }
 
-                return factory.GetUrlHelper(actionContext);
-            });
+            return urlHelper;
         }
 
         #region Culture

@@ -93,6 +93,10 @@ namespace QuaraNo.Cms
             services.TryAddSingleton<IDomainRequestService, DomainRequestService>();
             services.TryAddSingleton<CmsCachedIRouter>();
             services.TryAddTransient<IViewRenderService, ViewRenderService>();
+            services.TryAddSingleton<CmsDefaultViews>();
+            services.TryAddSingleton<ICmsViewHelperDefaults>(s => s.GetRequiredService<CmsDefaultViews>());
+            services.TryAddSingleton<CmsViewHelperService>();
+            services.TryAddScoped<CmsViewHelper>(s => s.GetRequiredService<CmsViewHelperService>().CreateNewHelper(s));
 
             // The context of the request scope: a RequestHelper for the HTTP request, a plain
             // context for scopes made for background work.
@@ -124,7 +128,7 @@ namespace QuaraNo.Cms
             services.TryAddSingleton<MediaHelper>();
             services.TryAddSingleton<CmsDomainIconService>();
             services.TryAddSingleton<ICmsEndpointHelper, CmsEndpointHelper>();
-            services.TryAddSingleton<CmsService>();
+            services.TryAddSingleton<HtmlExtensions.CmsIconContainer>();
 
             services.AddLocalization();
             services.AddCors();

@@ -33,11 +33,6 @@ namespace QuaraNo.Cms.Account
             public uint? FkSession { get; set; }
             public uint? FkAccount { get; set; }
             public uint? FkActivity { get; set; }
-
-            /// <summary>
-            /// The encrypted key of the reset link, so the handler can check it again.
-            /// </summary>
-            public string RequestKey { get; set; }
         }
 
         /// <summary>

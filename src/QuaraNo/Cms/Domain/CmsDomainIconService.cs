@@ -85,6 +85,7 @@ namespace QuaraNo.Cms.Domain
                 Directory.CreateDirectory(file.DirectoryName);
                 MediaHelper.ImageConversionHelper.Resize(upload.TemporaryFile, file, ThumbnailScaling.Crop, IconSize, IconSize);
                 MediaHelper.DeleteFromCache(file);
+                MediaHelper.DeleteTemporaryUpload(upload.Key);
 
                 domain.IconSet = true;
                 domain.DateModified = DateTime.Now;

@@ -189,6 +189,19 @@ namespace QuaraNo.Cms.Media
         }
 
         /// <summary>
+        /// Removes a temporary upload once a save has used it.
+        /// </summary>
+        public virtual void DeleteTemporaryUpload(string key)
+        {
+            if (!IsValidKey(key)) return;
+
+            foreach (var path in new[] { Path.Combine(TemporaryFolder, key), Path.Combine(TemporaryFolder, key + ".json") })
+            {
+                if (File.Exists(path)) File.Delete(path);
+            }
+        }
+
+        /// <summary>
         /// The client's view of a temporary upload, with a preview for images.
         /// </summary>
         public virtual UploadedFileModel CreateUploadedFileModel(TemporaryUploadFile upload, int thumbnailSize, ThumbnailScaling scaling)

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.AspNetCore.Mvc.Rendering;
+using Microsoft.AspNetCore.Mvc.Routing;
 using Microsoft.Extensions.DependencyInjection;
+using QuaraNo.Cms.Html;
 
 namespace QuaraNo.Cms.Portal
 {
@@ -17,15 +19,18 @@ namespace QuaraNo.Cms.Portal
         }
 
         /// <summary>
-        /// For each tab, its reference and its form, to register on the page.
+        /// For each tab, its reference and its form (the data app.dynamicForm takes, as
+        /// Html.DynamicForm writes it), to register on the page.
         /// </summary>
         public static List<CmsTabExtensionForm> GetFormsWithReference(this IEnumerable<CmsTabExtension> extensions, IHtmlHelper html)
         {
             if (extensions == null) return new List<CmsTabExtensionForm>();
 
+            var urlHelper = html.ViewContext.HttpContext.RequestServices.GetRequiredService<IUrlHelperFactory>().GetUrlHelper(html.ViewContext);
+
             return extensions
-                .Where(e => e != null && !string.IsNullOrEmpty(e.Reference))
-                .Select(e => new CmsTabExtensionForm { Reference = e.Reference, DynamicForm = e.ViewPath })
+                .Where(e => e != null && !string.IsNullOrEmpty(e.Reference) && !string.IsNullOrEmpty(e.ViewPath))
+                .Select(e => new CmsTabExtensionForm { Reference = e.Reference, DynamicForm = DynamicFormHelper.Create(urlHelper, e.ViewPath) })
                 .ToList();
         }
     }

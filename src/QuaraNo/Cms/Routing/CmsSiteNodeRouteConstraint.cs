@@ -1,6 +1,8 @@
+using System;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Routing;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
 using QuaraNo.Cms.Portal.Common.Nodes;
 
 namespace QuaraNo.Cms.Routing
@@ -20,9 +22,29 @@ namespace QuaraNo.Cms.Routing
                 return false;
             }
 
-            var siteNodeRoute = httpContext.RequestServices.GetService<ICmsSiteNodeRoute>();
+            // Without a domain there are no site nodes (e.g. before the setup).
+            var services = httpContext.RequestServices;
+            if (services.GetService<CmsRequestContext>()?.Domain == null)
+            {
+                return false;
+            }
 
-            return siteNodeRoute != null && siteNodeRoute.Match(httpContext, route, routeKey, values, routeDirection);
+            var siteNodeRoute = services.GetService<ICmsSiteNodeRoute>();
+            if (siteNodeRoute == null)
+            {
+                return false;
+            }
+
+            try
+            {
+                return siteNodeRoute.Match(httpContext, route, routeKey, values, routeDirection);
+            }
+            catch (Exception ex)
+            {
+                // A failing lookup must not fail the routes the request may match otherwise.
+                services.GetService<ILogger<CmsSiteNodeRouteConstraint>>()?.LogError(ex, "Site node lookup failed for {Path}", httpContext.Request.Path);
+                return false;
+            }
         }
     }
 }

@@ -38,6 +38,7 @@ namespace QuaraNo.Cms.Threading
             Logger = logger;
             timer = new Timer(_ => Tick(), null, TimeSpan.FromSeconds(15), Interval);
             lifetime?.ApplicationStopping.Register(Dispose);
+            Logger?.LogInformation("Scheduler started; it checks the schedules every {Interval}", Interval);
         }
 
         public virtual List<CmsSchedularInstanceModel> HasInstances(Type type)

@@ -133,19 +133,33 @@ namespace QuaraNo.Cms.TrackMutations
 
         /// <summary>
         /// Rebuilds what every handler keeps (the search indexes) from the stored data, now, on
-        /// the caller's thread.
+        /// the caller's thread. A failing handler does not stop the others; their exceptions are
+        /// thrown together at the end.
         /// </summary>
         public virtual void CreateSearchIndex()
         {
+            var errors = new List<Exception>();
             using (var scope = ServiceScopeFactory.CreateScope())
             using (var requestContext = scope.CreateLocalRequestSystemAccountContext())
             {
                 foreach (var handler in Container.Handlers)
                 {
                     Logger?.LogInformation("Recreating {Handler}", handler.GetType().Name);
-                    handler.RecreateFull(requestContext);
+                    try
+                    {
+                        handler.RecreateFull(requestContext);
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger?.LogError(ex, "Recreating {Handler} failed", handler.GetType().Name);
+                        errors.Add(ex);
+                    }
                 }
             }
+            if (errors.Count == 1)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(errors[0]).Throw();
+            if (errors.Count > 1)
+                throw new AggregateException("Recreating the search indexes failed", errors);
         }
 
         public void Dispose()

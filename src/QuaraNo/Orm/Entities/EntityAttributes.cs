@@ -51,7 +51,7 @@ namespace QuaraNo.Orm.Entities
     /// of its (nested) model; on a List&lt;TChild&gt; property it marks a nested list filled from
     /// joined rows.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Class, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Property, AllowMultiple = false)]
     public class EntityProjectorAttribute : Attribute
     {
         public EntityProjectorAttribute()

@@ -64,6 +64,9 @@ namespace QuaraNo.Cms.Portal.Controllers {
                 result.SetError(this.ModelState);
             } else {
                 result.Succes = new CmsSetupService().Setup(this.RequestContext, model);
+                // Setup signs the new account in; the client needs that session's tokens.
+                if (result.Succes)
+                    result.Data = new SessionLoginRefreshModel { rv = RequestContext.SessionRequestValidator(), rt = RequestContext.SessionRequestRefreshToken() };
                 // The redirect to the site root is set whether or not setup succeeded; the client
                 // decides based on Succes.
                 result.Redirect = Url.Content("~/");
