@@ -89,41 +89,11 @@ namespace QuaraNo.Cms
         }
 
         /// <summary>
-        /// Whether the signed-in account holds the authorization (account_authorization row).
+        /// Whether the signed-in account holds the authorization.
         /// </summary>
         internal static bool IsAuthorizedFor(this CmsRequestContext requestContext, uint fkAuthorization)
         {
-            if (requestContext.Account?.Id is not uint fkAccount) return false;
-
-            return requestContext.Storage(() => new NodeAuthorizationStorage()).Get(fkAccount, fkAuthorization);
-        }
-
-        /// <summary>
-        /// The authorization answers of one request, so a tree walk asks the database once per
-        /// authorization.
-        /// </summary>
-        private class NodeAuthorizationStorage
-        {
-            private readonly Dictionary<uint, bool> answers = new Dictionary<uint, bool>();
-
-            public bool Get(uint fkAccount, uint fkAuthorization)
-            {
-                lock (answers)
-                {
-                    if (answers.TryGetValue(fkAuthorization, out var known)) return known;
-                }
-
-                using var entityHelper = EntityHelper.Create();
-                var found = entityHelper.Count<AccountAuthorizationEntity>(
-                    AccountAuthorizationFields.FkAcccount == fkAccount & AccountAuthorizationFields.FkAuthentication == fkAuthorization) > 0;
-
-                lock (answers)
-                {
-                    answers[fkAuthorization] = found;
-                }
-
-                return found;
-            }
+            return requestContext.Account != null && requestContext.AuthorizationContext().HasAuthorization(fkAuthorization);
         }
     }
 }

@@ -47,6 +47,10 @@ namespace QuaraNo.Cms.Nodes
 
         public bool AllowIndexing { get; set; } = true;
 
+        /// <summary>
+        /// The (first) role the node's page requires; a portal node checks it through its
+        /// AuthorizationRequired attribute, the sitemap counts the node as protected.
+        /// </summary>
         public CmsAuthorizationRoles? AuthorizationRole { get; set; }
 
         public uint? FkAuthorizationAccess { get; set; }
@@ -64,13 +68,11 @@ namespace QuaraNo.Cms.Nodes
         public List<NodeProfileModel> Profiles { get; set; }
 
         /// <summary>
-        /// The role check first, then the authorization the node itself requires.
+        /// Whether the request may open the node: the signed-in account must hold the
+        /// authorization the node requires, if any.
         /// </summary>
         public virtual bool IsAuthorized(CmsRequestContext requestContext)
         {
-            if (AuthorizationRole.HasValue && !requestContext.IsAuthorized(AuthorizationRole.Value))
-                return false;
-
             if (FkAuthorizationAccess.HasValue && !requestContext.IsAuthorizedFor(FkAuthorizationAccess.Value))
                 return false;
 

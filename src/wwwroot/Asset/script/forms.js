@@ -202,6 +202,8 @@
         var ready = load(df.url).then(function ($nodes) {
             var $form = $nodes.filter("form").add($nodes.find("form")).first();
             if (!$form.length) $form = $nodes.filter("*").first();
+            // The browser does not let a nested form's submit event reach the document.
+            $form.on("submit", function (event) { event.preventDefault(); });
             $.extend($form.formHandler().options, o);
             $form.dataSource(o.data || {});
             [df.events, o.events].forEach(function (events) {
