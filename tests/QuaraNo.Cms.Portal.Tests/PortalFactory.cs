@@ -14,8 +14,8 @@ namespace QuaraNo.Cms.Portal.Tests
     /// </summary>
     public class PortalFactory : WebApplicationFactory<Program>
     {
-        public const string Database = "quarano_portal_test";
-        public const string ConnectionString = "Server=127.0.0.1;Port=3306;Database=" + Database + ";User ID=quarano;Password=quarano;";
+        public static readonly string Database = Environment.GetEnvironmentVariable("PORTAL_TEST_DATABASE") ?? "quarano_portal_test";
+        public static readonly string ConnectionString = "Server=127.0.0.1;Port=3306;Database=" + Database + ";User ID=quarano;Password=quarano;";
         public const string AdminEmail = "admin@portal.test";
         public const string AdminPassword = "Setup-Password-1";
 

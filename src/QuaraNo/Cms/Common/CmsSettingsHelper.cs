@@ -40,9 +40,10 @@ namespace QuaraNo.Cms.Common
         public int TemporaryUploadThumbnailSize { get; set; } = 250;
 
         /// <summary>
-        /// Nodes are looked up within the request's domain only.
+        /// When set, nodes are looked up within the request's domain only. Off by default: the full
+        /// search-index rebuild does not support it.
         /// </summary>
-        public bool ForceDomainNodes { get; set; } = true;
+        public bool ForceDomainNodes { get; set; }
 
         /// <summary>
         /// Largest request body in bytes; null means 1 GiB.

@@ -58,7 +58,7 @@
             };
         });
     });
-    ["dynamicForm", "overlay", "openForm"].forEach(function (name) {
+    ["dynamicForm", "toForm", "overlay", "openForm", "dispose"].forEach(function (name) {
         if (app[name]) return;
         var stub = app[name] = function () {
             app.requireScript("forms");
@@ -150,7 +150,7 @@
         }).catch(function (e) {
             return { Succes: false, aborted: !!o.aborted, incomplete: true, Error: o.aborted ? "Aborted" : app.messages.XMLHttpRequestError || e.message };
         }).then(function (response) {
-            if (response.status === 401 && !o.retried && o.url.indexOf("LoginRefresh") < 0) {
+            if (response.status === 401 && !o.retried && String(o.url).indexOf("LoginRefresh") < 0) {
                 return refreshTokens().then(function (ok) {
                     return ok ? app.fetch($.extend(o, { retried: true })) : { options: o, response: response };
                 });

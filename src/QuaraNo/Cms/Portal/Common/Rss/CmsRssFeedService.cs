@@ -30,6 +30,15 @@ namespace QuaraNo.Cms.Portal.Common.Rss {
     public class CmsRssFeedService : ICmsRssFeedService, ICacheControl {
         public readonly CmsSettingsHelper Settings;
 
+        public CmsRssFeedService(CmsSettingsHelper settings, CmsApplicationInfo applicationInfo) {
+            Settings = settings;
+            UpdateDelegates = new HashSet<RssUpdateDelegateModel>();
+            _cacheRssFiles = new CacheMethodOutput<ConcurrentDictionary<uint, FileInfo>>() {
+                Dependencies = new List<iEntityField>() { NodeFields.DateModified, NodeListFields.DateModified, DomainFields.DateModified },
+                MethodCall = () => new ConcurrentDictionary<uint, FileInfo>()
+            };
+            Directory.CreateDirectory(Path.Combine(applicationInfo.PublicCachePath, "rss"));
+        }
 
         /// <summary>
         /// Per-domain cache of generated feed files, keyed by domain id; a null value is stored
