@@ -24,7 +24,7 @@ namespace QuaraNo.Cms.Portal.Tests
 
         public PortalFactory()
         {
-            using var connection = new MySqlConnection(ConnectionString);
+            using var connection = new MySqlConnection(new MySqlConnectionStringBuilder(ConnectionString) { Database = "" }.ConnectionString);
             connection.Open();
             using var command = connection.CreateCommand();
             command.CommandText = $"DROP DATABASE IF EXISTS `{Database}`; CREATE DATABASE `{Database}`;";

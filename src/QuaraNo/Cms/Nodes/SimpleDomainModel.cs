@@ -19,7 +19,8 @@ namespace QuaraNo.Cms.Nodes
         [DomainField(DomainFieldIndex.Description)]
         public string Description { get; set; }
 
-        [DomainField(DomainFieldIndex.Role)]
+        // The domain list shows the role by its name.
+        [DomainField(DomainFieldIndex.Role), System.Text.Json.Serialization.JsonConverter(typeof(System.Text.Json.Serialization.JsonStringEnumConverter))]
         public DomainRole? Role { get; set; }
 
         /// <summary>
