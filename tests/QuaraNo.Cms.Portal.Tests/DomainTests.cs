@@ -15,6 +15,7 @@ namespace QuaraNo.Cms.Portal.Tests
         public async Task Portal_home_opens_with_its_menu()
         {
             var admin = await factory.SignIn();
+            Assert.Equal(HttpStatusCode.Unauthorized, (await factory.NewClient().GetAsync("/Cms/Portal")).StatusCode);
             var index = await admin.GetAsync("/Cms");
             Assert.Equal(HttpStatusCode.Redirect, index.StatusCode);
             Assert.EndsWith("/Cms/Portal", index.Headers.Location.ToString());

@@ -19,7 +19,11 @@ namespace QuaraNo.Cms.Portal.Tests
 
             var client = factory.NewClient();
             Assert.Equal(404, (int)(await client.GetAsync("/CmsSetup")).StatusCode);
-            Assert.Equal(404, (int)(await client.GetAsync("/no/such/page")).StatusCode);
+            var missing = await client.GetAsync("/no/such/page");
+            Assert.Equal(404, (int)missing.StatusCode);
+            Assert.StartsWith("text/html", missing.Content.Headers.ContentType?.MediaType);
+            var csp = string.Join(";", missing.Headers.GetValues("Content-Security-Policy"));
+            Assert.Contains("script-src 'self'", csp);
         }
     }
 }

@@ -81,6 +81,8 @@ namespace QuaraNo.Cms
     /// </summary>
     public class VerboseResponseResult<T> : VerboseResponseResult
     {
+        // Written through the base property, so the JSON holds the whole runtime object, not only T's members.
+        [System.Text.Json.Serialization.JsonIgnore]
         public new T Data
         {
             get { return base.Data is T value ? value : default; }

@@ -135,7 +135,7 @@
             return number && /^-?\d+(\.\d+)?$/.test(v) ? Number(v) : v;
         };
         var value = $e.val();
-        return Array.isArray(value) ? value.map(convert) : convert(value);
+        return Array.isArray(value) ? value.map(convert).filter(function (v) { return v != null; }) : convert(value);
     };
 
     $.fn.setElementValue = function (value) {

@@ -38,7 +38,7 @@ namespace QuaraNo.Cms.Portal.Common.Routing
         /// domain has none.
         /// </summary>
         public override AuthorizationValidation IsAuthorized(CmsRequestContext requestContext) {
-            var fkAuthorization = requestContext.Domain.FkAuthorization;
+            var fkAuthorization = requestContext.Domain?.FkAuthorization;
             if (fkAuthorization.HasValue) {
                 return IsAuthorized(requestContext, fkAuthorization.Value);
             }

@@ -34,7 +34,7 @@ namespace QuaraNo.Cms.Portal.Common.Routing
         /// Same rule as the default node: the domain's access rule first, the base rule otherwise.
         /// </summary>
         public override AuthorizationValidation IsAuthorized(CmsRequestContext requestContext) {
-            var fkAuthorization = requestContext.Domain.FkAuthorization;
+            var fkAuthorization = requestContext.Domain?.FkAuthorization;
             if (fkAuthorization.HasValue) {
                 return IsAuthorized(requestContext, fkAuthorization.Value);
             }
