@@ -152,6 +152,16 @@ namespace QuaraNo.Cms.Portal.Tests
         }
 
         [Fact]
+        public async Task Impersonation_takes_over_an_active_account()
+        {
+            var id = await NewAccount(factory, "other@portal.test", "Other-Password-1");
+            var admin = await factory.SignIn();
+            var taken = await admin.PostJson("/CmsAuthentication/AccountImpersonate", new { Id = id });
+            Assert.True(Succes(taken), taken.ToString());
+            Assert.Equal("other@portal.test", (await admin.PostJson("/CmsAccount/Details", new { })).GetProperty("Data").GetProperty("Email").GetString());
+        }
+
+        [Fact]
         public async Task Accounts_are_listed_searched_and_opened()
         {
             var id = await NewAccount(factory, "listed@portal.test", "Listed-Password-1");
