@@ -81,7 +81,7 @@
                 var r = request.response, items = r.Succes && Array.isArray(r.Data) ? r.Data : [];
                 items.forEach(function (item) { $list.append(row(item)); });
                 page++;
-                more = r.Succes && items.length >= pageSize;
+                more = r.Succes && items.length === pageSize; // an action that does not page answers all rows at once
                 if (!$list.children("li.item").length) $list.append("<li class='empty'>Nothing found</li>");
                 if (more) {
                     var $more = $("<li class='more'><a href='#' class='button'>Load more</a></li>").appendTo($list);
