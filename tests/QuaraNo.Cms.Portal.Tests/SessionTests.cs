@@ -151,6 +151,28 @@ namespace QuaraNo.Cms.Portal.Tests
             await factory.SignIn("mine@portal.test", "Mine-Password-2");
         }
 
+        // Issue #19: the uploaded avatar is kept as that account's own, shown after a reload; a second one replaces it.
+        [Fact]
+        public async Task Uploaded_avatar_is_kept_for_that_account_only()
+        {
+            await NewAccount(factory, "avatar@portal.test", "Avatar-Password-1");
+            var client = await factory.SignIn("avatar@portal.test", "Avatar-Password-1");
+            async Task<string> Upload(byte red)
+            {
+                using var form = new MultipartFormDataContent { { new ByteArrayContent(NodesTests.Png(64, 64, red)), "FileUpload", "me.png" } };
+                var uploaded = JsonDocument.Parse(await (await client.PostAsync("/CmsAccount/UploadAvatar", form)).Content.ReadAsStringAsync()).RootElement;
+                return uploaded.GetProperty("Data")[0].GetProperty("Thumbnail").GetString();
+            }
+
+            var first = await Upload(255);
+            Assert.Contains(first, WebUtility.HtmlDecode(await client.GetStringAsync("/CmsAccount/Account")));
+            var second = await Upload(0);
+            var page = WebUtility.HtmlDecode(await client.GetStringAsync("/CmsAccount/Account"));
+            Assert.Contains(second, page);
+            Assert.DoesNotContain(first, page);
+            Assert.DoesNotContain(second, WebUtility.HtmlDecode(await (await factory.SignIn()).GetStringAsync("/CmsAccount/Account")));
+        }
+
         [Fact]
         public async Task Impersonation_takes_over_an_active_account()
         {

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using QuaraNo.Cms.Authentication;
 using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Entities;
+using QuaraNo.Cms.Media;
 using QuaraNo.Orm.Entities;
 
 namespace QuaraNo.Cms.Account
@@ -134,6 +136,25 @@ namespace QuaraNo.Cms.Account
                 }, AccountFields.Id == id.Value);
             }
             return GetDetails(requestContext, id);
+        }
+
+        /// <summary>
+        /// Makes a temporary upload the signed-in account's avatar: {account id}.{ext} in the
+        /// private avatar folder, replacing an earlier one.
+        /// </summary>
+        public virtual void SaveAvatar(CmsRequestContext requestContext, string tempFileKey)
+        {
+            var id = requestContext.Account?.Id;
+            var mediaHelper = requestContext.GetService<MediaHelper>();
+            var upload = mediaHelper.GetTemporaryUpload(tempFileKey);
+            if (id == null || upload == null)
+                return;
+
+            var folder = Directory.CreateDirectory(requestContext.ApplicationInfo().AvatarPrivatePath);
+            foreach (var old in folder.GetFiles(id + ".*"))
+                old.Delete();
+            upload.TemporaryFile.MoveTo(Path.Combine(folder.FullName, id + Path.GetExtension(upload.Filename)));
+            mediaHelper.DeleteTemporaryUpload(upload.Key);
         }
 
         /// <summary>
