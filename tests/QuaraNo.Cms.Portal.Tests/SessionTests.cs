@@ -173,6 +173,28 @@ namespace QuaraNo.Cms.Portal.Tests
             Assert.DoesNotContain(second, WebUtility.HtmlDecode(await (await factory.SignIn()).GetStringAsync("/CmsAccount/Account")));
         }
 
+        // Issue #20: a call of an expired session gets the restore form and key; signing in there restores the session, once.
+        [Fact]
+        public async Task Expired_session_is_restored_in_place_once()
+        {
+            var client = await factory.SignIn();
+            await client.GetAsync("/CmsTest/ExpireSession");
+            var expired = await client.PostAsJsonAsync("/CmsAccount/Details", new { });
+            Assert.Equal(HttpStatusCode.Unauthorized, expired.StatusCode);
+            var answer = JsonDocument.Parse(await expired.Content.ReadAsStringAsync()).RootElement;
+            var sre = answer.GetProperty("sre").GetString();
+            Assert.Contains(sre, answer.GetProperty("ExpireHtml").GetString());
+            Assert.Equal("/Login/LoginExpired", answer.GetProperty("RestoreUrl").GetString());
+
+            Assert.False(Succes(await client.PostJson("/Login/LoginExpired", new { Email = PortalFactory.AdminEmail, Password = "wrong", sre })));
+            var restored = await client.PostJson("/Login/LoginExpired", new { Email = PortalFactory.AdminEmail, Password = PortalFactory.AdminPassword, sre });
+            Assert.True(Succes(restored), restored.ToString());
+            client.DefaultRequestHeaders.Remove("X-Request-Validator");
+            client.DefaultRequestHeaders.Add("X-Request-Validator", restored.GetProperty("Data").GetProperty("rv").GetString());
+            Assert.True(Succes(await client.PostJson("/CmsAccount/Details", new { })));
+            Assert.NotEqual(HttpStatusCode.OK, (await client.PostAsJsonAsync("/Login/LoginExpired", new { Email = PortalFactory.AdminEmail, Password = PortalFactory.AdminPassword, sre })).StatusCode);
+        }
+
         [Fact]
         public async Task Impersonation_takes_over_an_active_account()
         {

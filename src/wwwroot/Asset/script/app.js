@@ -99,6 +99,22 @@
             }, function () { return false; });
     }
 
+    // An expired session's answer holds the restore form (ExpireHtml): shown in an overlay, it resolves
+    // true once the user signed in again there. Calls that expire meanwhile wait for the same form.
+    var restoring = null;
+    function restoreSession(response) {
+        if (!response.ExpireHtml || !response.RestoreUrl) return Promise.resolve(false);
+        return restoring = restoring || new Promise(function (resolve) {
+            var $content = $($.parseHTML(response.ExpireHtml, document, true));
+            var overlay = app.overlay($content);
+            $content.filter("form").add($content.find("form")).on("close", function (event, r) {
+                restoring = null;
+                overlay.close();
+                resolve(!!(r && r.Succes));
+            });
+        });
+    }
+
     // Reads an event stream: every "data:" message goes to onStreamMessage, the last one is the answer.
     function readStream(r, o) {
         var reader = r.body.getReader(), decoder = new TextDecoder(), buffer = "", last = null;
@@ -152,7 +168,10 @@
         }).then(function (response) {
             if (response.status === 401 && !o.retried && String(o.url).indexOf("LoginRefresh") < 0) {
                 return refreshTokens().then(function (ok) {
-                    return ok ? app.fetch($.extend(o, { retried: true })) : { options: o, response: response };
+                    if (ok) return app.fetch($.extend(o, { retried: true }));
+                    return restoreSession(response).then(function (restored) {
+                        return restored ? app.fetch(o) : { options: o, response: response };
+                    });
                 });
             }
             if (response.incomplete && o.allowRetry && !o.aborted) {
