@@ -45,5 +45,10 @@ namespace QuaraNo.Cms.Common
             : base(HttpStatusCodes.BadRequest, "Invalid request")
         {
         }
+
+        public InvalidRequestException(string message)
+            : base(HttpStatusCodes.BadRequest, message)
+        {
+        }
     }
 }

@@ -79,7 +79,7 @@ namespace QuaraNo.Cms.Domain
             if (!string.IsNullOrEmpty(model.Icon?.TempFileKey))
             {
                 var upload = MediaHelper.GetTemporaryUpload(model.Icon.TempFileKey) ?? throw new InvalidRequestException();
-                if (upload.FileType?.MediaType != "image") throw new Exception("The icon must be an image");
+                if (!MediaHelper.ImageConversionHelper.CanRead(upload.TemporaryFile)) throw new InvalidRequestException("The icon must be an image");
 
                 var file = IconFile(domain.Id);
                 Directory.CreateDirectory(file.DirectoryName);

@@ -159,7 +159,9 @@
             return r.text().then(function (text) {
                 var response;
                 try { response = JSON.parse(text); } catch (e) { response = null; }
-                if (!response || typeof response !== "object") response = { Succes: false, Error: r.ok ? app.messages.UnknownError : r.status + " " + r.statusText };
+                // An error page (an action that answers a view) gives its message.
+                var page = !r.ok && /^\s*</.test(text) && new DOMParser().parseFromString(text, "text/html").querySelector(".errorPage .message");
+                if (!response || typeof response !== "object") response = { Succes: false, Error: r.ok ? app.messages.UnknownError : (page && page.textContent.trim()) || r.status + " " + r.statusText };
                 response.status = r.status;
                 return response;
             });

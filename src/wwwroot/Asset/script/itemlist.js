@@ -17,9 +17,8 @@
                     var value = item !== null && typeof item === "object" ? item[t.data] : item;
                     $li.append($("<span/>").css("width", t.width || "").text(value == null ? "" : value));
                 });
-                // A plain value with only function templates still shows its text.
-                if (typeof item !== "object" && !(o.template || []).some(function (t) { return typeof t !== "function"; }))
-                    $li.append($("<span/>").text(item));
+                // A plain value that no template shows (only buttons) still shows its text.
+                if (typeof item !== "object" && !$li.text().trim()) $li.append($("<span/>").text(item));
                 if (o.renderViewDone) o.renderViewDone($li);
                 return $li;
             }
