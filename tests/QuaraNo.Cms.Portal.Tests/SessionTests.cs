@@ -1,7 +1,9 @@
 using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json;
+using Microsoft.Extensions.DependencyInjection;
 using OtpNet;
+using QuaraNo.Cms.TrackMutations;
 using Xunit;
 
 namespace QuaraNo.Cms.Portal.Tests
@@ -166,9 +168,12 @@ namespace QuaraNo.Cms.Portal.Tests
         {
             var id = await NewAccount(factory, "listed@portal.test", "Listed-Password-1");
             var admin = await factory.SignIn();
+            // Renamed, so only the account index (a word of the e-mail address) answers the query;
+            // the database compares the whole address.
+            Assert.True(Succes(await admin.PostJson("/CmsAuthentication/AccountSave", new { Id = id, Name = "Lis Ted", Email = "listed@portal.test", IsActive = true })));
+            factory.Services.GetRequiredService<MutationTracker<MutationHandlerContainer>>().ProcessMutations();
             var list = await admin.PostJson("/CmsAuthentication/AccountOverviewList", new { Filter = new { Query = "listed" } });
-            var emails = list.GetProperty("Data").EnumerateArray().Select(a => a.GetProperty("Email").GetString()).ToList();
-            Assert.Equal(new[] { "listed@portal.test" }, emails);
+            Assert.Contains(list.GetProperty("Data").EnumerateArray(), a => a.GetProperty("Name").GetString() == "Lis Ted");
 
             Assert.True(Succes(await admin.PostJson("/CmsAuthentication/AccountDetailsNew", new { })));
             var details = await admin.PostJson("/CmsAuthentication/AccountDetails", new { Id = id });

@@ -4,6 +4,7 @@ using System.Linq;
 using QuaraNo.Cms.Authentication;
 using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Entities;
+using QuaraNo.Cms.TrackMutations;
 using QuaraNo.Orm.Entities;
 
 namespace QuaraNo.Cms.Account
@@ -132,6 +133,7 @@ namespace QuaraNo.Cms.Account
                     Email = model.Email?.Trim(),
                     DateModified = DateTime.Now
                 }, AccountFields.Id == id.Value);
+                requestContext.GetService<DefaultMutationHandler<AccountEntity>>().AddMutation(requestContext, entityHelper, id.Value, TypeOfMutation.Update);
             }
             return GetDetails(requestContext, id);
         }
@@ -177,6 +179,7 @@ namespace QuaraNo.Cms.Account
             if (model.PasswordChangeRequired != null)
                 entity.PasswordChangeRequired = model.PasswordChangeRequired;
             entity.DateModified = now;
+            var typeOfMutation = entity.IsExisting ? TypeOfMutation.Update : TypeOfMutation.Create;
             entity.Save(entityHelper);
 
             if (model.Domains != null)
@@ -196,6 +199,8 @@ namespace QuaraNo.Cms.Account
                     new AccountAuthorizationEntity { FkAcccount = entity.Id, FkAuthentication = fkAuthorization, DateCreated = now, DateModified = now }.Save(entityHelper);
                 }
             }
+            // Recorded in the caller's transaction; the account search index picks it up once committed.
+            requestContext.GetService<DefaultMutationHandler<AccountEntity>>().AddMutation(requestContext, entityHelper, entity.Id, typeOfMutation);
             return entity.Id;
         }
 

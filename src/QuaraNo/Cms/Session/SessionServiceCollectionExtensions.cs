@@ -16,6 +16,7 @@ namespace QuaraNo.Cms.Session
         {
             services.TryAddSingleton<AccountPasswordHelper>();
             services.TryAddSingleton<CmsAccountHelper>();
+            services.TryAddSingleton<IAccountMutationHandler, AccountLuceneMutationTracker>();
             services.TryAddSingleton<ICmsLoginService, CmsLoginService>();
             services.TryAddSingleton<CmsAuthorizationCacheService>();
             services.TryAddSingleton<ICmsAuthorizationService>(s => s.GetRequiredService<CmsAuthorizationCacheService>());
