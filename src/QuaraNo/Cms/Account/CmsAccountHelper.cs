@@ -6,6 +6,7 @@ using QuaraNo.Cms.Authentication;
 using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.Media;
+using QuaraNo.Cms.TrackMutations;
 using QuaraNo.Orm.Entities;
 
 namespace QuaraNo.Cms.Account
@@ -134,6 +135,7 @@ namespace QuaraNo.Cms.Account
                     Email = model.Email?.Trim(),
                     DateModified = DateTime.Now
                 }, AccountFields.Id == id.Value);
+                requestContext.GetService<DefaultMutationHandler<AccountEntity>>().AddMutation(requestContext, entityHelper, id.Value, TypeOfMutation.Update);
             }
             return GetDetails(requestContext, id);
         }
@@ -198,6 +200,7 @@ namespace QuaraNo.Cms.Account
             if (model.PasswordChangeRequired != null)
                 entity.PasswordChangeRequired = model.PasswordChangeRequired;
             entity.DateModified = now;
+            var typeOfMutation = entity.IsExisting ? TypeOfMutation.Update : TypeOfMutation.Create;
             entity.Save(entityHelper);
 
             if (model.Domains != null)
@@ -217,6 +220,8 @@ namespace QuaraNo.Cms.Account
                     new AccountAuthorizationEntity { FkAcccount = entity.Id, FkAuthentication = fkAuthorization, DateCreated = now, DateModified = now }.Save(entityHelper);
                 }
             }
+            // Recorded in the caller's transaction; the account search index picks it up once committed.
+            requestContext.GetService<DefaultMutationHandler<AccountEntity>>().AddMutation(requestContext, entityHelper, entity.Id, typeOfMutation);
             return entity.Id;
         }
 
