@@ -74,6 +74,7 @@ namespace AspNetCoreGeneratedDocument
     #line default
     #line hidden
     #line 20 "/Portal/Views/Cms/About.cshtml"
+    using global::QuaraNo.Common.ImageMagick;
     
     #line default
     #line hidden
@@ -439,6 +440,86 @@ WriteAttributeValue("", 1082, id, 1082, 3, false);
                 WriteLiteral("                    </ul>\n                </li>\n                <li class=\"group\">\n                    <ul>\n                        <li><h2>Imagemagick</h2></li>\n");
 #nullable restore
 #line 92 "/Portal/Views/Cms/About.cshtml"
+                         // Details appear only when the conversion helper is an ImageMagickHelper
+                         // and reports Available. Any other helper type, or an unavailable one,
+                         // falls through to the fixed "false" row.
+                         if (_imageConversionHelper is ImageMagickHelper m && m.Available)
+                        {
+
+#line default
+#line hidden
+#nullable disable
+                WriteLiteral("                            <li><label>available</label><span><span class=\"control\">");
+#nullable restore
+#line 94 "/Portal/Views/Cms/About.cshtml"
+                                                                     Write(m.Available);
+
+#line default
+#line hidden
+#nullable disable
+                WriteLiteral("</span></span></li>\n                            <li><label>Settings path</label><span><span class=\"control\">");
+#nullable restore
+#line 95 "/Portal/Views/Cms/About.cshtml"
+                                                                         Write(m.Settings.ImageMagickPath);
+
+#line default
+#line hidden
+#nullable disable
+                WriteLiteral("</span></span></li>\n                            <li><label>UseMagick</label><span><span class=\"control\">");
+#nullable restore
+#line 96 "/Portal/Views/Cms/About.cshtml"
+                                                                   Write(m.UseMagick);
+
+#line default
+#line hidden
+#nullable disable
+                WriteLiteral("</span></span></li>\n                            <li><label>MogrifyPath</label><span><span class=\"control\">");
+#nullable restore
+#line 97 "/Portal/Views/Cms/About.cshtml"
+                                                                    Write(m.MogrifyPath);
+
+#line default
+#line hidden
+#nullable disable
+                WriteLiteral("</span></span></li>\n                            <li><label>ConvertPath</label><span><span class=\"control\">");
+#nullable restore
+#line 98 "/Portal/Views/Cms/About.cshtml"
+                                                                    Write(m.ConvertPath);
+
+#line default
+#line hidden
+#nullable disable
+                WriteLiteral("</span></span></li>\n                            <li><label>MagickPath</label><span><span class=\"control\">");
+#nullable restore
+#line 99 "/Portal/Views/Cms/About.cshtml"
+                                                                   Write(m.MagickPath);
+
+#line default
+#line hidden
+#nullable disable
+                WriteLiteral("</span></span></li>\n                            <li><label>ColorSpace</label><span><span class=\"control\">");
+#nullable restore
+#line 100 "/Portal/Views/Cms/About.cshtml"
+                                                                     Write(m.ColorSpace);
+
+#line default
+#line hidden
+#nullable disable
+                WriteLiteral("</span></span></li>\n                            <li><label>Timeout</label><span><span class=\"control\">");
+#nullable restore
+#line 101 "/Portal/Views/Cms/About.cshtml"
+                                                                  Write(m.Settings.ImageMagickTimeout);
+
+#line default
+#line hidden
+#nullable disable
+                WriteLiteral("</span></span></li>\n");
+#nullable restore
+#line 102 "/Portal/Views/Cms/About.cshtml"
+                        }
+                        else
+                        {
+
 #line default
 #line hidden
 #nullable disable
@@ -447,6 +528,7 @@ WriteAttributeValue("", 1082, id, 1082, 3, false);
                 WriteLiteral("                            <li><label>available</label><span><span class=\"control\">false</span></span></li>\n");
 #nullable restore
 #line 105 "/Portal/Views/Cms/About.cshtml"
+                        }
 
 #line default
 #line hidden
@@ -893,6 +975,8 @@ WriteAttributeValue("", 1082, id, 1082, 3, false);
         public global::QuaraNo.Cms.Common.Maintenance.MaintenanceSettings maintenance { get; private set; } = default!;
         [global::Microsoft.AspNetCore.Mvc.Razor.Internal.RazorInjectAttribute]
         public global::QuaraNo.Cms.Common.CmsSettingsHelper SettingsHelper { get; private set; } = default!;
+        [global::Microsoft.AspNetCore.Mvc.Razor.Internal.RazorInjectAttribute]
+        public global::QuaraNo.Common.Mimetypes.MimetypeSettingsHelper mimetype { get; private set; } = default!;
         /// <summary>
         /// Only the concrete ImageMagickHelper case is read from this helper; other implementations
         /// show as unavailable.

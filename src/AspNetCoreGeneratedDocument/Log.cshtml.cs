@@ -42,6 +42,7 @@ namespace AspNetCoreGeneratedDocument
     using QuaraNo.Common.Extensions;
     using QuaraNo.Common.Formatting;
     using QuaraNo.Common.Imaging;
+    using QuaraNo.Common.ImageMagick;
     using QuaraNo.Common.Lucene;
     using QuaraNo.Common.Mail;
     using QuaraNo.Common.Schedular;

@@ -1,11 +1,13 @@
 using System.Globalization;
 using Microsoft.Extensions.DependencyInjection;
 using QuaraNo.Cms;
+using QuaraNo.Cms.Common;
 using QuaraNo.Common;
 using QuaraNo.Common.Caching;
 using QuaraNo.Common.Encryption;
 using QuaraNo.Common.Extensions;
 using QuaraNo.Common.Formatting;
+using QuaraNo.Common.ImageMagick;
 using QuaraNo.Common.Imaging;
 using QuaraNo.Common.IO;
 using QuaraNo.Common.Mimetypes;
@@ -110,6 +112,30 @@ namespace QuaraNo.Cms.Portal.Tests
             Assert.Equal(200, (type.GetImageProperties(new FileInfo(source)) as QuaraNo.Common.Mimetypes.Tags.ImageTags)?.Height);
             Assert.Equal("text/xml; charset=utf-8", (string)Text.Xml + "; charset=utf-8");
             Assert.Equal(".png", detection.Extension(QuaraNo.Common.Mimetypes.Image.Png));
+
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void ImageMagick_crops_and_scales_with_its_own_programs()
+        {
+            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "common-magick-" + Guid.NewGuid().ToString("N"))).FullName;
+            var source = Path.Combine(dir, "src.jpg");
+            using (var image = new SixLabors.ImageSharp.Image<Rgba32>(400, 200))
+            {
+                SixLabors.ImageSharp.ImageExtensions.Save(image, source);
+            }
+            // Debian's imagemagick; the convert first on PATH may be another program.
+            var helper = new ImageMagickHelper(new CmsSettingsHelper { ImageMagickPath = "/usr/bin" });
+            Assert.True(helper.Available, "ImageMagick is not installed in /usr/bin");
+
+            helper.Resize(new FileInfo(source), new FileInfo(Path.Combine(dir, "crop.png")), ThumbnailScaling.Crop, 100, 100);
+            var crop = SixLabors.ImageSharp.Image.Identify(Path.Combine(dir, "crop.png"));
+            Assert.Equal((100, 100), (crop.Width, crop.Height));
+            var scale = helper.Resize(new FileInfo(source), new FileInfo(Path.Combine(dir, "scale.png")), ThumbnailScaling.Scale, 100, 100);
+            Assert.Equal((100, 50), (scale.Width.Value, scale.Height.Value));
+            File.WriteAllText(Path.Combine(dir, "text.png"), "no image");
+            Assert.False(helper.CanRead(new FileInfo(Path.Combine(dir, "text.png"))));
 
             Directory.Delete(dir, true);
         }

@@ -33,6 +33,7 @@ using QuaraNo.Cms.Session;
 using QuaraNo.Cms.TrackMutations;
 using QuaraNo.Common.Caching;
 using QuaraNo.Common.Encryption;
+using QuaraNo.Common.ImageMagick;
 using QuaraNo.Common.Imaging;
 using QuaraNo.Common.Mimetypes;
 using QuaraNo.Common.Threading;
@@ -118,7 +119,14 @@ namespace QuaraNo.Cms
             services.AddEncryptedKey(Path.Combine(applicationInfo.PrivateStoragePath, "keys"));
             services.TryAddSingleton<MimetypeDetectionHelper>();
             services.TryAddSingleton<MimetypeHelper>();
-            services.TryAddSingleton<ImageConversionHelper>();
+            services.TryAddSingleton<MimetypeSettingsHelper>();
+            // ImageMagick converts the images when the settings point at one that answers,
+            // ImageSharp otherwise.
+            services.TryAddSingleton<ImageConversionHelper>(s =>
+            {
+                var imageMagick = new ImageMagickHelper(s.GetRequiredService<CmsSettingsHelper>(), s.GetService<ILogger<ImageMagickHelper>>());
+                return imageMagick.Available ? imageMagick : new ImageConversionHelper();
+            });
             services.TryAddSingleton(typeof(EntityCollectionCache<>));
             services.AddCmsSession();
             services.AddCmsInfra();

@@ -51,5 +51,16 @@ namespace QuaraNo.Cms.Common
         public long? MaxRequestSize { get; set; } = 1073741824L;
 
         public bool RssUseTrackedUrl { get; set; }
+
+        /// <summary>
+        /// The folder of ImageMagick's programs (/usr/bin); when set and they answer, ImageMagick
+        /// converts the images instead of ImageSharp.
+        /// </summary>
+        public string ImageMagickPath { get; set; }
+
+        /// <summary>
+        /// Seconds an ImageMagick program may run.
+        /// </summary>
+        public int ImageMagickTimeout { get; set; } = 60;
     }
 }
