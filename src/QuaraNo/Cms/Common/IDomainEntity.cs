@@ -18,5 +18,7 @@ namespace QuaraNo.Cms.Common
         string LoginViewOverride { get; }
         string ErrorView { get; }
         bool? CSPEnabled { get; }
+        bool? EnableSitemap { get; }
+        bool? BlockIncompatible { get; }
     }
 }

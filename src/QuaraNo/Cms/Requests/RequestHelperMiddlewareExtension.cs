@@ -13,6 +13,7 @@ namespace QuaraNo.Cms.Requests
     public static class RequestHelperMiddlewareExtension
     {
         public const string ContentSecurityPolicyHeader = "Content-Security-Policy";
+        public const string IncompatiblePath = "/CmsError/Incompatible";
 
         /// <summary>
         /// Sets up the request's CmsRequestContext: the domain from the host name, the session
@@ -32,6 +33,13 @@ namespace QuaraNo.Cms.Requests
                     requestContext.Session = new CmsEntitySession(requestContext, httpContext);
                     SetCulture(requestContext);
 
+                    // A domain that blocks incompatible browsers answers them with the Incompatible
+                    // page (static files, served before this, still load).
+                    if (requestContext.Domain?.BlockIncompatible == true && IsIncompatibleBrowser(httpContext.Request))
+                    {
+                        httpContext.Request.Path = IncompatiblePath;
+                    }
+
                     httpContext.Response.OnStarting(() =>
                     {
                         WriteContentSecurityPolicy(requestContext, httpContext);
@@ -41,6 +49,15 @@ namespace QuaraNo.Cms.Requests
 
                 await next(httpContext);
             });
+        }
+
+        /// <summary>
+        /// Internet Explorer lacks what the client scripts use.
+        /// </summary>
+        private static bool IsIncompatibleBrowser(HttpRequest request)
+        {
+            var userAgent = request.Headers.UserAgent.ToString();
+            return userAgent.Contains("MSIE") || userAgent.Contains("Trident/");
         }
 
         /// <summary>
