@@ -72,6 +72,68 @@ namespace QuaraNo.Cms.Portal.Tests
             Assert.Contains("Feed item one", await admin.GetStringAsync($"/CmsTest/TestArticleNews?id={list}"));
         }
 
+        private static void DomainSetting(string column, object value) =>
+            Sql($"UPDATE domain SET {column} = @v, date_modified = NOW() WHERE id = @d", ("@v", value), ("@d", DomainId()));
+
+        // Issue #23: a domain that blocks incompatible browsers sends Internet Explorer to the Incompatible page.
+        [Fact]
+        public async Task Incompatible_browsers_are_blocked_where_the_domain_says_so()
+        {
+            await factory.Admin();
+            async Task<int> Start(string userAgent)
+            {
+                var request = new HttpRequestMessage(HttpMethod.Get, "/");
+                request.Headers.TryAddWithoutValidation("User-Agent", userAgent);
+                return (int)(await factory.NewClient().SendAsync(request)).StatusCode;
+            }
+            const string ie = "Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.1)";
+            Assert.Equal(200, await Start(ie));
+            DomainSetting("block_incompatible", true);
+            Changed();
+            try
+            {
+                Assert.Equal(406, await Start(ie));
+                Assert.Equal(200, await Start("Mozilla/5.0 (X11; Linux x86_64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/140.0 Safari/537.36"));
+            }
+            finally
+            {
+                DomainSetting("block_incompatible", null);
+                Changed();
+            }
+        }
+
+        // Issue #24: /sitemap.xml of a domain that enables it lists its pages (category, dynamic and file-system
+        // nodes), a new one once it is saved.
+        [Fact]
+        public async Task Sitemap_is_served_where_the_domain_enables_it()
+        {
+            await factory.Admin();
+            var client = factory.NewClient();
+            Assert.Equal(404, (int)(await client.GetAsync("/sitemap.xml")).StatusCode);
+            DomainSetting("enable_sitemap", true);
+            Changed();
+            try
+            {
+                var response = await client.GetAsync("/sitemap.xml");
+                Assert.Equal("text/xml", response.Content.Headers.ContentType.MediaType);
+                var xml = await response.Content.ReadAsStringAsync();
+                Assert.Contains("<urlset xmlns=\"http://www.sitemaps.org/schemas/sitemap/0.9\">", xml);
+                Assert.DoesNotContain("/sitemap-node</loc>", xml);
+
+                // The sitemap's cache is dropped by the node's later stamp.
+                await Task.Delay(1100);
+                Sql("INSERT INTO node (pk_id, prio, content_type, state, title, url, date_created, date_modified) " +
+                    "SELECT pk_id, 7, 21, 1, 'Mapped', 'sitemap-node', NOW(), NOW() FROM node WHERE url = 'hello-world'");
+                factory.Services.GetRequiredService<SiteStructureHelper>().ForceUpdate();
+                Assert.Contains("/sitemap-node</loc>", await client.GetStringAsync("/sitemap.xml"));
+            }
+            finally
+            {
+                DomainSetting("enable_sitemap", null);
+                Changed();
+            }
+        }
+
         [Fact]
         public async Task Favicon_is_served()
         {

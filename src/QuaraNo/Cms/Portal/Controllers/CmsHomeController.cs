@@ -1,5 +1,9 @@
+using System.Text;
 using Microsoft.AspNetCore.Mvc;
+using QuaraNo.Cms.Common;
+using QuaraNo.Cms.Controllers;
 using QuaraNo.Cms.Cookies.AcceptCookie;
+using QuaraNo.Cms.Portal.Common.Nodes;
 using QuaraNo.Cms.Routing;
 
 namespace QuaraNo.Cms.Portal.Controllers
@@ -13,6 +17,20 @@ namespace QuaraNo.Cms.Portal.Controllers
         public CmsHomeController(CmsRequestContext requestContext, ICmsAcceptCookieService cmsAcceptCookieService)
             : base(requestContext, cmsAcceptCookieService)
         {
+        }
+
+        /// <summary>
+        /// The domain's sitemap, for a domain that has it enabled.
+        /// </summary>
+        [AuthorizationRequired(false)]
+        [Route("sitemap.xml")]
+        public virtual IActionResult Sitemap()
+        {
+            if (RequestContext.Domain?.EnableSitemap != true)
+                throw new PageNotFoundException();
+
+            var sitemap = RequestContext.GetService<SitemapService>().GetOrCreateFromCache(RequestContext);
+            return Content(sitemap, QuaraNo.Common.Mimetypes.Text.Xml.Mimetype, Encoding.UTF8);
         }
 
         /// <summary>
