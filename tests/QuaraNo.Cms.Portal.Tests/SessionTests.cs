@@ -173,6 +173,13 @@ namespace QuaraNo.Cms.Portal.Tests
             Assert.Contains(second, page);
             Assert.DoesNotContain(first, page);
             Assert.DoesNotContain(second, WebUtility.HtmlDecode(await (await factory.SignIn()).GetStringAsync("/CmsAccount/Account")));
+
+            // Issue #28: text named .png is refused and the avatar stays.
+            using var text = new MultipartFormDataContent { { new ByteArrayContent("not an image"u8.ToArray()), "FileUpload", "not-image.png" } };
+            var refused = JsonDocument.Parse(await (await client.PostAsync("/CmsAccount/UploadAvatar", text)).Content.ReadAsStringAsync()).RootElement;
+            Assert.False(Succes(refused));
+            Assert.Equal("File type not allowed", refused.GetProperty("Error").GetString());
+            Assert.Contains(second, WebUtility.HtmlDecode(await client.GetStringAsync("/CmsAccount/Account")));
         }
 
         // Issue #20: a call of an expired session gets the restore form and key; signing in there restores the session, once.

@@ -41,7 +41,7 @@ namespace QuaraNo.Cms.Portal.Controllers
         /// <summary>
         /// Stores the posted files as temporary uploads (each known to the mimetype table) and
         /// answers them with their key and a preview. Files of another type than
-        /// <paramref name="allowedTypes"/> (null: any), or not images when
+        /// <paramref name="allowedTypes"/> (null: any), or not readable images when
         /// <paramref name="imagesOnly"/>, are refused; at most <paramref name="maxFiles"/> are
         /// taken (null: all).
         /// </summary>
@@ -58,7 +58,7 @@ namespace QuaraNo.Cms.Portal.Controllers
             {
                 var upload = mediaHelper.SaveTemporaryUpload(file);
                 var fileType = upload.FileType;
-                if ((imagesOnly && fileType?.MediaType != "image") || (allowed != null && !allowed.Contains(fileType)))
+                if ((imagesOnly && (fileType?.MediaType != "image" || !mediaHelper.ImageConversionHelper.CanRead(upload.TemporaryFile))) || (allowed != null && !allowed.Contains(fileType)))
                 {
                     upload.TemporaryFile?.Delete();
                     response.SetError(file.FileName, "File type not allowed");
