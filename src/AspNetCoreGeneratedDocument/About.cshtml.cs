@@ -226,11 +226,9 @@ WriteAttributeValue("", 1082, id, 1082, 3, false);
                 WriteLiteral("</span></span></li>\n                        <li><label>Now</label><span><span class=\"control\">");
 #nullable restore
 #line 47 "/Portal/Views/Cms/About.cshtml"
-                                                                // DateTime.Now already has Kind Local, and
-                                                                // ToLocalTime returns such a value unchanged. Both
-                                                                // rows therefore show the server clock, not the time
-                                                                // zone named in the row above.
-                                                                Write(DateTime.Now);
+                                                                // Now is shown in UTC, beside the server's local
+                                                                // time in the row below.
+                                                                Write(DateTime.UtcNow);
 
 #line default
 #line hidden

@@ -177,12 +177,12 @@ Write(Html.ScriptUID("form"));
 "            $form.trigger(\"close\", [request.response.Data]);\n                });\n            });\n\n            $form.on(\"change\", function" +
 "(event) {\n                var isNew = $form.formHandler().options.isNew === true;\n                var data = $form.fo" +
 "rmHandler().serialize();\n\n                $form.find(\"#bttnDelete\").toggleClass(\"hide\", isNew === true);\n               " +
-" \n                switch (data.AuthorizationType || \"\") {\n                    case \"");
-                    // The case matches only when the serialized type equals the text written here
-                    // for AuthorizationType.Page. When it matches, the li.default rows (child
+" \n                switch (data.AuthorizationType || \"\") {\n                    case ");
+                    // The select serializes the type as its number, so the case is the number of
+                    // AuthorizationType.Page. When it matches, the li.default rows (child
                     // authorizations and roles) are hidden.
-                    Write(AuthorizationType.Page);
-                                              WriteLiteral("\":\n                        $form.find(\"li.default\").addClass(\"hide\");\n                   " +
+                    Write((int)AuthorizationType.Page);
+                                              WriteLiteral(":\n                        $form.find(\"li.default\").addClass(\"hide\");\n                   " +
 "     break;\n                    default:\n                        $form.find(" +
 "\"li.default\").removeClass(\"hide\");\n                        break;\n                " +
 "}\n            });\n        });\n    ");

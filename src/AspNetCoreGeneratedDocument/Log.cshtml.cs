@@ -181,7 +181,7 @@ Write(Html.AutoLoadMoreForm<LogDataModel>(item => new global::Microsoft.AspNetCo
 									.SetUniqueField(m => m.Id)
                                     .SetLayout(AutoloadMoreLayout.TABLE)
                                     .Action<CmsLoggingController>(Url, c => c.LogOverview(null))
-                                    .AddTemplate(d => d.DateCreated, "Name", 15, "datetime", null, null, null, null, null, false, "125px")
+                                    .AddTemplate(d => d.DateCreated, "Date", 15, "datetime", null, null, null, null, null, false, "125px")
 									.AddTemplate(d => d.Category, "Category", 15, null, null, null, null, null, null, false, "125px")
 									.AddTemplate(d => d.Log, "Log", 70, null, null, null, null, null, null, false, null)
                                     .Form("~/Portal/Views/CmsLogging/Forms/LogDetails.cshtml")

@@ -5,7 +5,9 @@ using System.Net.Http.Json;
 using System.Text;
 using System.Text.Json;
 using Microsoft.Extensions.DependencyInjection;
+using QuaraNo.Cms;
 using QuaraNo.Cms.Activities;
+using QuaraNo.Cms.Common;
 using QuaraNo.Cms.Common.Maintenance;
 using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.Portal.Common.Activities;
@@ -135,6 +137,12 @@ namespace QuaraNo.Cms.Portal.Tests.Infra
             Assert.True(deleted.GetProperty("Succes").GetBoolean());
             overview = await client.PostJson("/CmsSchedular/SchedularOverview", new { Page = 0, PageSize = 100 });
             Assert.DoesNotContain(Data(overview).EnumerateArray(), s => s.GetProperty("Id").GetUInt32() == id);
+
+            // Neither children nor limits: saved, and loaded back without a limit.
+            var bare = await client.PostJson("/CmsSchedular/SchedularSave", new { FkDomain = 1, Term = 2, Quantity = 6, Catchup = 0, ObjectType = typeof(MaintenanceService).FullName });
+            Assert.True(bare.GetProperty("Succes").GetBoolean(), bare.ToString());
+            Assert.Equal(JsonValueKind.Null, Data(bare).GetProperty("Limits").ValueKind);
+            Assert.True((await client.PostJson("/CmsSchedular/SchedularDelete", new { Id = Data(bare).GetProperty("Id").GetUInt32() })).GetProperty("Succes").GetBoolean());
         }
 
         [Fact]
@@ -147,6 +155,14 @@ namespace QuaraNo.Cms.Portal.Tests.Infra
             // Setup saved its start node; its mutation reaches the index.
             tracker.ProcessMutations();
             Assert.Contains(nodes.QueryIndex("Hello", 1), n => n.NodeID == 2);
+
+            // A delete mutation removes the node's document; the rebuild below brings it back.
+            using (var scope = factory.Services.CreateScope())
+            using (var context = scope.CreateLocalRequestSystemAccountContext())
+            using (var helper = EntityHelper.Create())
+                nodes.AddMutation(context, helper, 2, TypeOfMutation.Delete);
+            tracker.ProcessMutations();
+            Assert.DoesNotContain(nodes.QueryIndex("Hello", 1), n => n.NodeID == 2);
 
             var created = await client.GetAsync("/api/cms/indexes/Create");
             Assert.Equal(HttpStatusCode.OK, created.StatusCode);
@@ -195,7 +211,12 @@ namespace QuaraNo.Cms.Portal.Tests.Infra
         public async Task SessionExpiryTestRunsInTheBackground()
         {
             var client = await factory.SignIn();
+            // No timeout configured: the session's default applies.
+            var settings = factory.Services.GetRequiredService<CmsSettingsHelper>();
+            var timeout = settings.SessionTimeout;
+            settings.SessionTimeout = null;
             var response = await client.PostJson("/CmsTest/SessionTestExpire", new { });
+            settings.SessionTimeout = timeout;
             Assert.True(response.GetProperty("Succes").GetBoolean(), response.ToString());
             Assert.StartsWith("/CmsTest/AwaitActivity?key=", Data(response).GetString());
 

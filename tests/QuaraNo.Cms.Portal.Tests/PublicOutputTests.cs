@@ -4,9 +4,11 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
 using MySqlConnector;
+using QuaraNo.Cms.Common;
 using QuaraNo.Cms.EndPoints;
 using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.Nodes;
+using QuaraNo.Cms.Portal.Common.Rss;
 using QuaraNo.Orm.Entities;
 using Xunit;
 
@@ -66,6 +68,14 @@ namespace QuaraNo.Cms.Portal.Tests
             var again = new HttpRequestMessage(HttpMethod.Get, "/CmsHome/RSS");
             again.Headers.TryAddWithoutValidation("If-None-Match", etag);
             Assert.Equal(304, (int)(await client.SendAsync(again)).StatusCode);
+
+            // A feed file more than a day old, found after the cache was emptied, is written again.
+            var file = new FileInfo(Path.Combine(factory.Services.GetRequiredService<CmsApplicationInfo>().PublicCachePath, "rss", etag));
+            File.SetLastWriteTime(file.FullName, DateTime.Now.AddDays(-2));
+            ((CmsRssFeedService)factory.Services.GetRequiredService<ICmsRssFeedService>()).ForceUpdate();
+            Assert.Equal(200, (int)(await client.GetAsync("/CmsHome/RSS")).StatusCode);
+            file.Refresh();
+            Assert.True(file.LastWriteTime > DateTime.Now.AddMinutes(-1), file.LastWriteTime.ToString("O"));
 
             var admin = await factory.SignIn();
             Assert.Contains("Feed item one", await admin.GetStringAsync("/CmsTest/TestRss"));

@@ -1,6 +1,8 @@
 using System.Net;
 using System.Text.RegularExpressions;
+using Microsoft.AspNetCore.Mvc.Razor;
 using QuaraNo.Cms.Html;
+using QuaraNo.Cms.Portal.Common.Test;
 using Xunit;
 
 namespace QuaraNo.Cms.Portal.Tests
@@ -58,7 +60,19 @@ namespace QuaraNo.Cms.Portal.Tests
                 Assert.True(uid.Length > 0 && html.Contains("data-uid=\"" + uid + "\""), form + ": ScriptUID marker");
             }
 
+            // The authorization form's type select sends numbers, so Page is matched by its number.
+            var authorization = await client.GetStringAsync("/DynamicForm/Form/" + DynamicFormHelper.ViewPathID("~/Portal/Views/CmsAuthentication/Forms/AuthorizationsDetails.cshtml"));
+            Assert.Contains("case " + (int)QuaraNo.Cms.Entities.AuthorizationType.Page + ":", authorization);
+
             Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync("/DynamicForm/Form/unknown")).StatusCode);
+        }
+
+        // A view's OnRenderViewDone template is written into the rendered options.
+        [Fact]
+        public void Inline_template_renders_its_view_done_handler()
+        {
+            var template = new InlineJavascriptTemplate().OnRenderViewDone(_ => new HelperResult(w => w.WriteAsync("function () { done(); }")));
+            Assert.Equal("{\"renderViewDone\":function () { done(); }}", template.Render().ToString());
         }
 
         private static string Tail(string html) => html.Length > 2000 ? html.Substring(html.Length - 2000) : html;

@@ -268,11 +268,6 @@ namespace QuaraNo.Cms
             app.UseCors();
         }
 
-        public virtual void ConfigureWebsockets(IApplicationBuilder app)
-        {
-            app.UseWebSockets();
-        }
-
         /// <summary>
         /// Middleware that needs the matched endpoint but must run before it.
         /// </summary>

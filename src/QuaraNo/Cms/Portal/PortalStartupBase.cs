@@ -188,7 +188,7 @@ namespace QuaraNo.Cms.Portal
             MeasureDuration(logger, nameof(ConfigureMiddleware), () => ConfigureMiddleware(app, env, loggerFactory));
             MeasureDuration(logger, nameof(ConfigureRouting), () => ConfigureRouting(app));
             MeasureDuration(logger, nameof(ConfigureCors), () => ConfigureCors(app));
-            MeasureDuration(logger, nameof(ConfigureWebsockets), () => ConfigureWebsockets(app));
+            MeasureDuration(logger, nameof(ConfigureWebsockets), () => ConfigureWebsockets(app, env, loggerFactory));
             MeasureDuration(logger, nameof(ConfigureBeforeEndpoints), () => ConfigureBeforeEndpoints(app));
             MeasureDuration(logger, nameof(EndpointRoutingApplicationBuilderExtensions.UseEndpoints), () => app.UseEndpoints(endpoints => ConfigureEndpoints(app, endpoints)));
             MeasureDuration(logger, nameof(ConfigureRouteCache), () => ConfigureRouteCache(app));

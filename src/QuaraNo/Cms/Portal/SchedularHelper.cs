@@ -223,8 +223,8 @@ namespace QuaraNo.Cms.Portal
 
             var childSet = new List<QuaraNo.Cms.Entities.CmsSchedularEntity>();
 
-           // children must not be null; an empty list deletes every existing child.
-           foreach(var child in children)
+           // No children (null, as Details leaves it, or empty) deletes every existing child.
+           foreach(var child in children ?? new List<SchedularModel>())
             {
                 var childEntity = entities.FirstOrDefault(e=>e.Id==child.Id);
 
@@ -269,8 +269,8 @@ namespace QuaraNo.Cms.Portal
 
             var limitSet = new List<QuaraNo.Cms.Entities.CmsSchedularLimitEntity>();
 
-            // model.Limits must not be null; an empty list deletes all stored limits.
-            foreach (var limitModel in model.Limits)
+            // No limits (null, as Details leaves it, or empty) deletes all stored limits.
+            foreach (var limitModel in model.Limits ?? new List<SchedularLimitModel>())
             {
                 var limitEntity = entities.FirstOrDefault(e => e.Id==limitModel.Id);
 

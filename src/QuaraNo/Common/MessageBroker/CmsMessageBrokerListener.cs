@@ -83,7 +83,7 @@ namespace QuaraNo.Common.MessageBroker
                             }
                             catch (Exception ex)
                             {
-                                Logger?.LogError(ex.Message, ex);
+                                Logger?.LogError(ex, ex.Message);
                             }
                         }
                     }

@@ -169,7 +169,7 @@ public class CmsAboutService
         [DomainField(DomainFieldIndex.SiteOwnerJson)]
         public string? SiteOwnerJson { get; set; }
         [DomainField(DomainFieldIndex.FkDefaultSmtp)]
-        public bool? FkDefaultSmtp { get; set; }
+        public uint? FkDefaultSmtp { get; set; }
         [DomainField(DomainFieldIndex.DatePrivacyStatement)]
         public DateTime? DatePrivacyStatement { get; set; }
         [DomainField(DomainFieldIndex.CookiePersistentTimeout)]

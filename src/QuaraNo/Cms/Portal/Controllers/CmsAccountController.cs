@@ -147,7 +147,7 @@ namespace QuaraNo.Cms.Portal.Controllers
 
             using var h = EntityHelper.Create();
             //we return json , but we can not set the contenttype of request to application/json since its a form file upload
-            var r = GetUploadResult(h, FileUpload, null, 250, ThumbnailScaling.Crop, null, true, this.Url);
+            var r = GetUploadResult(h, FileUpload, null, defaultAvatar, ThumbnailScaling.Crop, null, true, this.Url);
             if (r.Succes)
             {
                 CmsAccountHelper.SaveAvatar(this.RequestContext, r.Data[0].TempFileKey);

@@ -31,7 +31,7 @@ public class CmsApiNodesController : Controller
         NodeContainer nodeContainer = SiteStructureHelper.Container();
         VerboseResponseResult verboseResponseResult = new VerboseResponseResult()
         {
-            Data = !string.IsNullOrEmpty(property) ? nodeContainer.GetType().GetProperty(property).GetValue(nodeContainer) : nodeContainer,
+            Data = !string.IsNullOrEmpty(property) ? nodeContainer.GetType().GetProperty(property)?.GetValue(nodeContainer) : nodeContainer,
             Succes = true,
         };
 

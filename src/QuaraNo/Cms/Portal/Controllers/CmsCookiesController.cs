@@ -61,7 +61,7 @@ namespace QuaraNo.Cms.Portal.Controllers
                 Set = true,
                 AllowSocialMedia = true,
                 AllowAnalytics = true,
-                AdditionalSettings = GetAcceptCookieItems().Select(c => c.Settings).ToList()
+                AdditionalSettings = GetAcceptCookieItems()?.Select(c => c.Settings).ToList()
             };
 
             this.SetCookiePreferences(model);

@@ -33,7 +33,7 @@ public partial class CmsDomainController {
 
         // Manage the E-Mail servers
         foreach (var cmod in model.Smtp) {
-            if (!string.IsNullOrWhiteSpace(cmod.Hostname)) {
+            if (cmod.Deleted == true || !string.IsNullOrWhiteSpace(cmod.Hostname)) {
                 var current = dm.SmtpProfiles.FirstOrDefault(m => m.ID == cmod.ID);
 
                 // Remove
@@ -42,8 +42,8 @@ public partial class CmsDomainController {
 
                     RequestContext.ExEnvironment()
                                     .Insert(new DomainFact(dm.ID) {
-                                        Text = "Smtp Server '" + (cmod.Hostname) + "' removed",
-                                        OldValue = JsonModelHelper.Serialize(cmod)
+                                        Text = "Smtp Server '" + (current.Hostname) + "' removed",
+                                        OldValue = SerializeForFact(current)
                                     });
 
                     dm.SmtpProfiles.Remove(current);
@@ -68,8 +68,8 @@ public partial class CmsDomainController {
                     RequestContext.ExEnvironment()
                                     .Insert(new DomainFact(dm.ID) {
                                         Text = "Smtp Server '" + (cmod.Hostname) + "' changed",
-                                        OldValue = JsonModelHelper.Serialize(current),
-                                        NewValue = JsonModelHelper.Serialize(cmod)
+                                        OldValue = SerializeForFact(current),
+                                        NewValue = SerializeForFact(cmod)
                                     });
 
                     // Update
@@ -96,7 +96,7 @@ public partial class CmsDomainController {
                 RequestContext.ExEnvironment()
                                 .Insert(new DomainFact(dm.ID) {
                                     Text = "SmtpServer '" + (cmod.Hostname) + "' added",
-                                    NewValue = JsonModelHelper.Serialize(profile)
+                                    NewValue = SerializeForFact(profile)
                                 });
 
                 dm.SmtpProfiles.Add(profile);
@@ -123,8 +123,8 @@ public partial class CmsDomainController {
             sb.Append(profile.Port);
             sb.Append(':');
             sb.Append(profile.User);
+            // The password is never sent back; its field stays empty.
             sb.Append(':');
-            sb.Append(profile.Pass);
             sb.Append(':');
             sb.Append(profile.Default ? '1' : '0');
         }
@@ -132,5 +132,12 @@ public partial class CmsDomainController {
         return GetJsonObjectResult(new {
             Smtp = sb.ToString()
         });
+    }
+
+    /// <summary>
+    /// The profile as kept in a domain fact, without its password.
+    /// </summary>
+    private static string SerializeForFact(SmtpProfile profile) {
+        return JsonModelHelper.Serialize(new { profile.ID, profile.Hostname, profile.Port, profile.Ssl, profile.User, profile.Default });
     }
 }

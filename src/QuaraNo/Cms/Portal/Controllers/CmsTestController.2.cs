@@ -150,9 +150,9 @@ public class CmsTestSignalsController : CmsRequestContextControllerBase
                                {
                                   State = CmsClientTaskState.Processing.ToString(), Message = textMessage, Succes = true
                                });
-                      // Never set, so this push holds its thread until the connection is dropped
-                      // from outside, which is the point of the retry test.
-                      var wait = new ManualResetEvent(false); // Don't like async
+                      // Set when the connection is dropped from outside, which is the point of the
+                      // retry test; until then this push holds its thread.
+                      var wait = cancellationToken.WaitHandle; // Don't like async
                       wait.WaitOne();
                    },
          exception: ex => { Logger?.LogError(ex, ex.Message); });

@@ -413,7 +413,8 @@ namespace QuaraNo.Cms.Portal.Controllers
             var activity = new SessionTestExpireActivity()
             {
                 SessionID = RequestContext.Session.SessionId,
-                Timeout = RequestContext.Settings().SessionTimeout
+                // Without a configured timeout the session's own default applies.
+                Timeout = RequestContext.Settings().SessionTimeout ?? 28800
             };
             activity.Save(RequestContext);
             // Only the id is captured. The background action and the error callback reload the
@@ -432,9 +433,8 @@ namespace QuaraNo.Cms.Portal.Controllers
                     using (var entityHelper = EntityHelper.Create())
                     {
                         var nacresult = activityService.FetchById<SessionTestExpireActivity>(fkActivity);
-                        // Requires the stored activity to have a Timeout, because it is read with
-                        // .Value. DateModified is backdated by the timeout plus 10 seconds; for
-                        // example, 28800 gives 28810 seconds ago.
+                        // The stored activity always has a Timeout. DateModified is backdated by
+                        // the timeout plus 10 seconds; for example, 28800 gives 28810 seconds ago.
                         entityHelper.UpdateDirect(new SessionEntity()
                         {
                             DateModified = DateTime.Now.AddSeconds((nacresult.Timeout.Value + 10) * -1)

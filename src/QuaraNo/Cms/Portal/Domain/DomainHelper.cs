@@ -558,6 +558,7 @@ public class DomainHelper
                     .AddJoin(AccountDomainFields.Relations.Account)
                     .AddCondition(DomainFields.Id == model.Id)
             );
+            entityHelper.DeleteEntities<AccountDomainEntity>(AccountDomainFields.FkDomain == model.Id);
             entityHelper.Delete(domain);
 
             // The log entry and the mutation are written inside the transaction, so they are

@@ -27,9 +27,11 @@ public class SendViewAsMessageService {
   public string SendViewAsSmtp<T>(CmsRequestContext requestContext, string email, string subject, string viewPath, T model) {
     var viewRenderService = requestContext.GetService<IViewRenderService>();
 
-    // Blocks on the async render; the result goes out without the empty check that RenderView
-    // applies.
+    // Blocks on the async render; an empty render is a failure, as in RenderView.
     string html = viewRenderService.RenderToStringAsync(viewPath, model).Result;
+    if (String.IsNullOrEmpty(html)) {
+      throw new Exception("Rendering the view failed");
+    }
 
     // Styles are inlined because many mail clients ignore style blocks.
     html = MoveCssInline(html);

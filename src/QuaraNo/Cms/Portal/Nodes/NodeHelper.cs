@@ -380,9 +380,8 @@ public class NodeHelper : ICacheControl
                 {
                     // New media
                     mediaEntity.SetValue(MediaFields.Filename, nodeFile.Filename);
-                    mediaEntity.FkMimetype = mimeHelper.ValidateMimetypeInDB(entityHelper, tmpFile.FileType)?.Id;
-
                     var fileType = tmpFile.FileType ?? mimeHelper.FindMimetypeItem(tmpFile.Mimetype);
+                    mediaEntity.FkMimetype = mimeHelper.ValidateMimetypeInDB(entityHelper, fileType)?.Id;
                     if (fileType is not null and var t)
                     {
                         if (Image.List.Contains(t) && t.HasTagHandler)
@@ -594,7 +593,8 @@ public class NodeHelper : ICacheControl
         }
         else
         {
-            helper.DeleteEntities<NodeProfileEntity>(NodeProfileFields.FkNode == entity.Id);
+            if (helper.DeleteEntities<NodeProfileEntity>(NodeProfileFields.FkNode == entity.Id) > 0)
+                hasChanged = true;
         }
 
         return hasChanged;

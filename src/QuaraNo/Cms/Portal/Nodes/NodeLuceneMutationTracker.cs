@@ -330,7 +330,7 @@ public class NodeLuceneMutationTracker : DefaultMutationHandler<NodeEntity> {
     // through their child nodes.
     if (recursive || (dynamicNode != null && dynamicNode.ListNode != null)) {
       if (node.AllowIndexing && node.State == eNodeState.Active) {
-        var articles = ViewNodeModel.FindArticles(entityHelper, dynamicNode, ListArticleSelection.Latest);
+        var articles = ViewNodeModel.FindArticles(entityHelper, node, ListArticleSelection.Latest);
         foreach (var item in articles) {
           if (item != null) {
             if (item.State == eNodeState.Active) {

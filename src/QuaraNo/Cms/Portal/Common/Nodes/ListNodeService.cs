@@ -54,11 +54,10 @@ public class ListNodeService : IListNodeService
 
             foreach (var model in models)
             {
-                // This assumes every list node is in the site structure; an unknown id throws
-                // here, unlike in ListNodes.
+                // A list node missing from the site structure is dropped, as in ListNodes.
                 var node = container.NodeById(model.Id.Value);
 
-                if (node.IsValidForDomain(domain))
+                if (node?.IsValidForDomain(domain) == true)
                 {
                     filteredModels.Add(model);
                 }
@@ -228,14 +227,14 @@ public class ListNodeService : IListNodeService
           });
 
 
-        // All joins are inner, so an article with no tags or no media, or whose parent is not a
-        // list, is not found and causes the exception below.
+        // Tags and media are outer joins, so an article without them is found; an article whose
+        // parent is not a list is not found and causes the exception below.
         var query = new Query().SetTable(NodeFields.Table)
-             .AddJoin(new Join(JoinType.Inner, NodeListFields.FkNode, NodeFields.Id))
-             .AddJoin(NodeFields.Relations.NodeTags, JoinType.Inner)
-             .AddJoin(NodeTagFields.Relations.Tags, JoinType.Inner)
-             .AddJoin(NodeFields.Relations.Media, JoinType.Inner)
-             .AddJoin(MediaFields.Relations.Mimetype, JoinType.Inner)
+             .AddJoin(new Join(JoinType.Inner, NodeListFields.FkNode, NodeFields.PkId))
+             .AddJoin(NodeFields.Relations.NodeTags, JoinType.Left)
+             .AddJoin(NodeTagFields.Relations.Tags, JoinType.Left)
+             .AddJoin(NodeFields.Relations.Media, JoinType.Left)
+             .AddJoin(MediaFields.Relations.Mimetype, JoinType.Left)
              .AddCondition(NodeFields.Id == fkNode & NodeFields.PkId == PkId & NodeFields.ContentType == eNodeContentType.Article)
              .AddGroupingAndFields(projector);
 
@@ -291,8 +290,7 @@ public class ListNodeService : IListNodeService
 
     /// <summary>
     /// Runs inside the caller's entityHelper, so the caller decides the transaction. The returned
-    /// model is read back through Fetch, which throws if the saved article lacks a tag or media row
-    /// because of the inner joins.
+    /// model is read back through Fetch.
     /// </summary>
     public virtual ListArticleModel Save(CmsRequestContext requestContext, EntityHelper entityHelper, ListArticleModel model)
     {

@@ -255,7 +255,7 @@ namespace QuaraNo.Cms.Portal.Common.Nodes
                 isLeaf = true;
 
                 //load down the dynamic node
-                if (dynamicNode.AllowIndexing && dynamicNode.State == eNodeState.Publish)
+                if (dynamicNode != null && dynamicNode.AllowIndexing && dynamicNode.State == eNodeState.Publish)
                 {
                     // Only the first page of 50 articles is included, so longer lists are
                     // truncated in the sitemap.

@@ -149,7 +149,7 @@ namespace QuaraNo.Cms.Portal.Common.Rss {
 
                 // An existing file with the same name is reused unless an update is forced.
                 if (file != null && (forceUpdate || !file.Exists)) {
-                    CreateRssFile(file, entityHelper, requestContext);
+                    file = CreateRssFile(file, entityHelper, requestContext);
                 }
                 return file;
             }
@@ -171,11 +171,11 @@ namespace QuaraNo.Cms.Portal.Common.Rss {
         /// </summary>
         public virtual FileInfo GetOrCreate(CmsRequestContext requestContext, bool forceUpdate) {
             var info = GetFromCache(requestContext, false);
-            // Rebuilds when the file is missing or more than one day old, measured by creation
-            // time.
-            if (info == null || !info.Exists || info.CreationTime<DateTime.Now.AddDays(-1) || forceUpdate ==true ) {
+            // Rebuilds when the file is missing or more than one day old, measured by its last
+            // write, which a rebuild renews.
+            if (info == null || !info.Exists || info.LastWriteTime<DateTime.Now.AddDays(-1) || forceUpdate ==true ) {
                 cacheRssFiles.ForceUpdate();
-                info = GetFromCache(requestContext, forceUpdate);
+                info = GetFromCache(requestContext, true);
             }
 
             return info;

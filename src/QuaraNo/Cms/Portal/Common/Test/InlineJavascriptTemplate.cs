@@ -10,6 +10,7 @@ namespace QuaraNo.Cms.Portal.Common.Test
     public class InlineJavascriptTemplate
     {
 
+        [JsonProperty("renderViewDone")]
         private JavascriptExpressionModel renderViewDone;
 
         /// <summary>
@@ -22,8 +23,8 @@ namespace QuaraNo.Cms.Portal.Common.Test
         }
 
         /// <summary>
-        /// Serializes this object with Newtonsoft defaults, so only public members appear in the
-        /// output; the private template field is not serialized.
+        /// Serializes this object with Newtonsoft; the private template field is written as
+        /// renderViewDone.
         /// </summary>
         public HtmlString Render()
         {
