@@ -198,7 +198,7 @@ WriteAttributeValue("", 269, id, 269, 3, false);
                                                         WriteLiteral("$ul");
                                                         PopWriter();
                                                     }))
-                                                    .Action<QuaraNo.Cms.Portal.Controllers.CmsLoggingController>(Url, c => c.ActivityOverview((QuaraNo.Cms.Portal.Logging.ActivitiesAutoloadModel)null))
+                                                    .Action<QuaraNo.Cms.Portal.Controllers.CmsLoggingController>(Url, c => c.ActivityOverview(null))
                                                     .AddTemplate<uint?>(c => c.Id, null, width: 5)
                                                     .AddTemplate<string>(c => c.Label, null, width: 69)
                                                     .AddTemplate<DateTime?>(c => c.DateCreated, null, width: 15, widthValueType: AutoLoadMoreTemplateValueType.Percentage)

@@ -359,7 +359,7 @@ EndWriteAttribute();
 WriteLiteral(">");
 #nullable restore
 #line (97,85)-(97,120) "/Portal/Views/Cms/Layout/PortalView.cshtml"
-Write(Html.NodeLinkWithIcon((SiteNode)node));
+Write(Html.NodeLinkWithIcon(node));
 
 #line default
 #line hidden
@@ -677,7 +677,7 @@ WriteLiteral("</div>\n    </div>\n    \n    ");
         /// <summary>
         /// One shared attribute gives all three script blocks the type text/javascript.
         /// </summary>
-        private static readonly global::Microsoft.AspNetCore.Razor.TagHelpers.TagHelperAttribute __tagHelperAttribute_0 = new global::Microsoft.AspNetCore.Razor.TagHelpers.TagHelperAttribute("type", (object)"text/javascript", global::Microsoft.AspNetCore.Razor.TagHelpers.HtmlAttributeValueStyle.DoubleQuotes);
+        private static readonly global::Microsoft.AspNetCore.Razor.TagHelpers.TagHelperAttribute __tagHelperAttribute_0 = new global::Microsoft.AspNetCore.Razor.TagHelpers.TagHelperAttribute("type", "text/javascript", global::Microsoft.AspNetCore.Razor.TagHelpers.HtmlAttributeValueStyle.DoubleQuotes);
     }
 }
 #pragma warning restore 1591
