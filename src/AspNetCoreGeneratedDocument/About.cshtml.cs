@@ -730,7 +730,7 @@ WriteAttributeValue("", 1082, id, 1082, 3, false);
                         
                         // Looks up the scheduled instances of MaintenanceService. The
                         // null-conditional calls below make a null result yield null for both
-                        // lastRun and hasInstance.
+                        // lastRun and scheduledTerm.
                         var instances = schedularService.HasInstances(typeof(MaintenanceService));
                         // lastRun is the latest LastRunOn across all instances. It is computed
                         // even when the row that shows it is hidden.
@@ -739,7 +739,7 @@ WriteAttributeValue("", 1082, id, 1082, 3, false);
                         // For example, instances with terms cast to 1 and 3 give the term whose
                         // value is 3. It is null when there are no instances, so the Scheduled
                         // cell stays empty.
-                        var hasInstance = instances?.OrderByDescending(m => (int)m.Term.Value)?.FirstOrDefault()?.Term;
+                        var scheduledTerm = instances?.OrderByDescending(m => (int)m.Term.Value)?.FirstOrDefault()?.Term;
 
 #line default
 #line hidden
@@ -747,7 +747,7 @@ WriteAttributeValue("", 1082, id, 1082, 3, false);
                 WriteLiteral("                        <li><label>Scheduled</label><span><span class=\"control\">");
 #nullable restore
 #line 153 "/Portal/Views/Cms/About.cshtml"
-                                                            Write(hasInstance);
+                                                            Write(scheduledTerm);
 
 #line default
 #line hidden
@@ -757,7 +757,7 @@ WriteAttributeValue("", 1082, id, 1082, 3, false);
 #line 154 "/Portal/Views/Cms/About.cshtml"
                          // The Last run row appears only when a scheduled term was found. A null
                          // schedule therefore shows an empty Scheduled cell and no run time.
-                         if (hasInstance != null)
+                         if (scheduledTerm != null)
                         {
 
 #line default
