@@ -327,10 +327,9 @@ WriteLiteral("</li>\n");
 #line (88,1)-(106,35) "/Portal/Views/Cms/Layout/PortalView.cshtml"
                             foreach (var viewNode in viewNodes)
                             {
-                                var hide = viewNode.hide;
                                 // Hidden entries are skipped before the selection check, so a
                                 // hidden current node never shows as selected.
-                                if (hide) { continue; }
+                                if (viewNode.hide) { continue; }
                                 
                                 var node = viewNode.node;
                                 bool selected = selectedNode == node;
