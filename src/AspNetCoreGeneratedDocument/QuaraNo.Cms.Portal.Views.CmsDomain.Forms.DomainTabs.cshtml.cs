@@ -169,7 +169,7 @@ namespace AspNetCoreGeneratedDocument
                  // Extension tabs for the DomainTabs location (where Domain.cshtml registers their
                  // forms) are serialized into the script. They are added only for an existing domain,
                  // and after all built-in tabs, so they always appear last.
-                 var extenders = @Html.GetTabExtensions(CmsExtenderViewLocation.DomainTabs); 
+                 var extenders = Html.GetTabExtensions(CmsExtenderViewLocation.DomainTabs); 
 
 #line default
 #line hidden
