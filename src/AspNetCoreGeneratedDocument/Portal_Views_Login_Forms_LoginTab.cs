@@ -111,7 +111,7 @@ using QuaraNo.Cms.Html;
     {
         /// <summary>
         /// Shared by every render of the page. Its value is also copied into the script helper's
-        /// Type at line 268.
+        /// Type.
         /// </summary>
         private static readonly global::Microsoft.AspNetCore.Razor.TagHelpers.TagHelperAttribute __tagHelperAttribute_0 = new global::Microsoft.AspNetCore.Razor.TagHelpers.TagHelperAttribute("type", "text/javascript", global::Microsoft.AspNetCore.Razor.TagHelpers.HtmlAttributeValueStyle.DoubleQuotes);
         /// <summary>
@@ -152,7 +152,7 @@ Write(Html.RequiresScript(eClientScript.PortalScripts.DynamicForm));
 #nullable disable
             WriteLiteral("\n");
             // This body lambda is only stored here. It runs when the form helper's content is
-            // produced at line 286, after the form helpers are attached.
+            // produced below, after the form helpers are attached.
             __tagHelperExecutionContext = __tagHelperScopeManager.Begin("form", global::Microsoft.AspNetCore.Razor.TagHelpers.TagMode.StartTagAndEndTag, "7410e234377d566377c4fd77651cf5a75fcaeb719660edda1f6cc251d79ed83714127", async() => {
                 // div.form is the container that formtabs fills with the active tab's form.
                 WriteLiteral("\n    <div class=\"form\"></div>\n\n    ");
@@ -315,7 +315,7 @@ Write(Html.RequiresScript(eClientScript.PortalScripts.DynamicForm));
                     await __tagHelperExecutionContext.SetOutputContentAsync();
                 }
                 Write(__tagHelperExecutionContext.Output);
-                // End restores the form's execution context, which lines 280 to 283 depend on.
+                // End restores the form's execution context, which the form's tag helpers below depend on.
                 __tagHelperExecutionContext = __tagHelperScopeManager.End();
                 WriteLiteral("\n");
             }
