@@ -71,7 +71,7 @@ public class CmsErrorController : CmsControllerBase
         viewHelper.DisableSocialMedia = true;
         viewHelper.DisableIndexing  = true;
         // 406 Not Acceptable marks the request as unsupported rather than failed.
-        HttpContext.Response.StatusCode = 406;
+        HttpContext.Response.StatusCode = StatusCodes.Status406NotAcceptable;
 
         return View("~/Portal/Views/CmsError/Incompatible.cshtml");
     }
@@ -96,7 +96,7 @@ public class CmsErrorController : CmsControllerBase
         Exception exception = viewHelper.Exception ?? HttpContext.Features.Get<IExceptionHandlerFeature>()?.Error ?? new PageNotFoundException();
         Type? type = exception?.GetType();
 
-        statusCode = statusCode ?? 500;
+        statusCode = statusCode ?? StatusCodes.Status500InternalServerError;
         ViewBag.Exception = exception;
         ViewBag.Error = exception?.Message;
         ViewBag.StackTrace = exception?.StackTrace;
@@ -105,7 +105,7 @@ public class CmsErrorController : CmsControllerBase
         {
             // A CMS exception's own status code overrides the statusCode argument, falling back to
             // 500 when it carries none.
-            statusCode = cmsException.StatusCode ?? 500;
+            statusCode = cmsException.StatusCode ?? StatusCodes.Status500InternalServerError;
 
             if (cmsException.LocalizationKey is { Length: > 0 })
             {

@@ -112,7 +112,7 @@ namespace QuaraNo.Cms.Portal.Controllers {
             // copies and a matching tag answers 304 with no body.
             String eTag = Request.GetETag();
             if(eTag != null && !String.IsNullOrEmpty(eTag) && eTag == file.Name) {
-                HttpContext.Response.StatusCode = 304;
+                HttpContext.Response.StatusCode = StatusCodes.Status304NotModified;
                 return new EmptyResult();
             }
 

@@ -18,7 +18,7 @@ namespace QuaraNo.Cms.Portal.Controllers {
             string cacheName = ServiceWorkerService.CacheName(this.RequestContext.Domain);
             string etag = Request.GetETag();
             if (etag != null && etag.Length > 0 && etag == cacheName) {
-                Response.StatusCode = 304;
+                Response.StatusCode = StatusCodes.Status304NotModified;
                 return new EmptyResult();
             }
 
@@ -33,7 +33,7 @@ namespace QuaraNo.Cms.Portal.Controllers {
             return new ContentResult {
                 Content = cacheModel?.ServiceWorkerView,
                 ContentType = "text/javascript",
-                StatusCode = 200
+                StatusCode = StatusCodes.Status200OK
             };
         }
     }
