@@ -283,7 +283,7 @@ namespace QuaraNo.Cms.Portal.Controllers
 
             // The list was already paged by UsePager above, so the model is passed again only so
             // the response can carry the pager state.
-            return Autoload<CmsAuthorizationModel>(list, (iPagerModel)model);
+            return Autoload<CmsAuthorizationModel>(list, model);
         }
 
         protected object GetAuthorizationFormData(List<CmsAuthorizationModel> authorizations, uint? id)

@@ -118,7 +118,7 @@ namespace QuaraNo.Cms.Portal.Controllers {
 
             ContentResult result = new ContentResult() {
                 Content = System.IO.File.ReadAllText(file.FullName),
-                ContentType = (string)QuaraNo.Common.Mimetypes.Text.Xml + "; charset=utf-8"
+                ContentType = QuaraNo.Common.Mimetypes.Text.Xml + "; charset=utf-8"
             };
             HttpContext.Response.Headers.Append("ETag", file.Name);
             return result;
