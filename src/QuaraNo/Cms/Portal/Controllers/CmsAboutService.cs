@@ -33,9 +33,6 @@ public class CmsAboutService
         CmsSettingsHelper cmsSettingsHelper = serviceProvider.GetService<CmsSettingsHelper>();
         ICmsInstance cmsInstance = serviceProvider.GetService<ICmsInstance>();
         MimetypeDetectionHelper mimetypeDetectionHelper = serviceProvider.GetService<MimetypeDetectionHelper>();
-        // Resolves the same service type as cmsSettingsHelper; both names are used below, for
-        // session settings and for request limits.
-        CmsSettingsHelper webSettings = serviceProvider.GetService<CmsSettingsHelper>();
         // The null-conditional in the cacheControlClasses listing covers a null list, but a
         // missing ICacheControlService throws here before that.
         List<Type>? cacheControlTypes = serviceProvider.GetService<ICacheControlService>().GetCacheControlTypes();
@@ -85,7 +82,7 @@ public class CmsAboutService
                     },
                     CmsWebsite = new
                     {
-                        SessionSettings = new { webSettings.SessionCookieID, webSettings.SessionCookiePrefix, webSettings.SessionTimeout, webSettings.SessionExpireRestoreTimeout, webSettings.SessionAutoRestore },
+                        SessionSettings = new { cmsSettingsHelper.SessionCookieID, cmsSettingsHelper.SessionCookiePrefix, cmsSettingsHelper.SessionTimeout, cmsSettingsHelper.SessionExpireRestoreTimeout, cmsSettingsHelper.SessionAutoRestore },
                         MaximumIncomingSize = cmsSettingsHelper.MaxRequestSize ?? 1073741824L,
                         cmsSettingsHelper.TemporaryUploadThumbnailSize,
                         Ecmascript6eventseal = cmsApplicationInfo.AllowThreads,

@@ -252,15 +252,13 @@ namespace QuaraNo.Cms.Portal.Controllers
 		{
 			var router = RequestContext.GetService<CmsCachedIRouter>();
 
-			RouteData routeData = new RouteData
+			return new RouteData
 			{
 				Routers =
 				{
 					router.Router
 				}
 			};
-
-			return routeData;
 		}
 
 		/// <summary>

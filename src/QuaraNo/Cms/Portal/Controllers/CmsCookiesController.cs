@@ -135,15 +135,13 @@ namespace QuaraNo.Cms.Portal.Controllers
         public static CookieSettingsModel GetCookieSettings(CmsRequestContext requestContext)
         {
             var settings = requestContext.CookieSettings();
-            var model = new CookieSettingsModel
+            return new CookieSettingsModel
             {
                 Set = requestContext.HasAcceptCookie() && settings.Set,
                 AllowAnalytics = !settings.DisableAnalytics,
                 AllowSocialMedia = settings.AllowSocialMedia,
                 AdditionalSettings = new List<string>().AddNotNull(settings.AdditionalSettings)
             };
-
-            return model;
         }
     }
 }

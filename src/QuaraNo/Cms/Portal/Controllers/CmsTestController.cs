@@ -371,14 +371,13 @@ namespace QuaraNo.Cms.Portal.Controllers
                 var profile = model.FkSmtpProfile.HasValue ? RequestContext.Smtp(model.FkSmtpProfile.Value) : RequestContext.Smtp();
                 
                 // Send mail!
-                var result = smtpService.SendMessage(profile, new SmtpMessageModel()
+                response.Data = smtpService.SendMessage(profile, new SmtpMessageModel()
                 {
                     To = new List<string>() { model.Email },
                     Subject = "Testmail on " + DateTime.Now.ToString(),
                     BodyHtml = "<html><body>Hello!</body></html>",
                     BodyPlain = "Hello!"
                 });
-                response.Data = result;
                 // A null result from SendMessage is reported as a failure.
                 response.Succes = response.Data == null ? false : true;
             }
@@ -576,13 +575,11 @@ namespace QuaraNo.Cms.Portal.Controllers
             if (fileInfo == null || !fileInfo.Exists)
                 throw new PageNotFoundException();
 
-            var result = new ContentResult()
+            return new ContentResult()
             {
                 Content = System.IO.File.ReadAllText(fileInfo.FullName),
                 ContentType = QuaraNo.Common.Mimetypes.Text.Xml + "; charset=utf-8"
             };
-
-            return result;
         }
 
         [AuthorizationRequired(CmsAuthorizationRoles.Authenticated)]

@@ -70,8 +70,7 @@ namespace QuaraNo.Cms.Portal.Controllers
                 writer.Write(Newtonsoft.Json.JsonConvert.SerializeObject(model));
             }
             stream.Position = 0;
-            var r= helper.Add(new MemoryStreamDownload(request.Session, $"{model.GetType().Name}-{DateTime.Now.ToTimestamp()}.json", stream));
-            return r;
+            return helper.Add(new MemoryStreamDownload(request.Session, $"{model.GetType().Name}-{DateTime.Now.ToTimestamp()}.json", stream));
         }
 
         public static iDownloadRequest CreateDownloadRequest(this CmsControllerBase controller, MemoryStream stream, string filename)
@@ -85,8 +84,7 @@ namespace QuaraNo.Cms.Portal.Controllers
             var helper = request.GetService<DownloadRequestHelper>();
             // The stream is passed on as it is, so callers must position it as the download
             // expects.
-            var r= helper.Add(new MemoryStreamDownload(request.Session, filename, stream));
-            return r;
+            return helper.Add(new MemoryStreamDownload(request.Session, filename, stream));
         }
     }
 }
