@@ -162,13 +162,13 @@ public class CmsErrorController : CmsControllerBase
     /// Gets the domain error views entity for the specified status code.
     /// </summary>
     /// <param name="requestContext">The CMS request context.</param>
-    /// <param name="statusCodes">The HTTP status code.</param>
+    /// <param name="statusCode">The HTTP status code.</param>
     /// <returns>The domain error views entity, or null if not found.</returns>
-    protected virtual DomainErrorViewsEntity? GetDomainErrorViewsEntity(CmsRequestContext requestContext, HttpStatusCodes? statusCodes)
+    protected virtual DomainErrorViewsEntity? GetDomainErrorViewsEntity(CmsRequestContext requestContext, HttpStatusCodes? statusCode)
     {
         // Filters on the RequestContext property, not the requestContext argument, so overrides
         // passing another context still match the current domain.
-        return DomainErrorViewsEntities.Collection.FirstOrDefault(e => e.FkDomain == RequestContext.Domain.Id && e.StatusCode == statusCodes);
+        return DomainErrorViewsEntities.Collection.FirstOrDefault(e => e.FkDomain == RequestContext.Domain.Id && e.StatusCode == statusCode);
     }
 
     /// <summary>
@@ -185,17 +185,17 @@ public class CmsErrorController : CmsControllerBase
     /// Gets the error view path for the specified status code.
     /// </summary>
     /// <param name="requestContext">The CMS request context.</param>
-    /// <param name="statusCodes">The HTTP status code.</param>
+    /// <param name="statusCode">The HTTP status code.</param>
     /// <returns>The view path to use for the error page.</returns>
-    protected string GetErrorPathView(CmsRequestContext requestContext, HttpStatusCodes? statusCodes)
+    protected string GetErrorPathView(CmsRequestContext requestContext, HttpStatusCodes? statusCode)
     {
         // Resolution order: the domain's configured node view for this status, then the request
         // context's error view, then the built-in Index view.
         string? viewPath = null;
 
-        if (statusCodes.HasValue)
+        if (statusCode.HasValue)
         {
-            DomainErrorViewsEntity? viewsEntity = GetDomainErrorViewsEntity(requestContext, statusCodes);
+            DomainErrorViewsEntity? viewsEntity = GetDomainErrorViewsEntity(requestContext, statusCode);
 
             if (viewsEntity is not null)
             {

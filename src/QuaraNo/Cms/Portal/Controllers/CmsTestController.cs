@@ -431,18 +431,18 @@ namespace QuaraNo.Cms.Portal.Controllers
                     using (var newContext = scope.CreateLocalRequestSystemAccountContext())
                     using (var entityHelper = EntityHelper.Create())
                     {
-                        var nacresult = activityService.FetchById<SessionTestExpireActivity>(fkActivity);
+                        var storedActivity = activityService.FetchById<SessionTestExpireActivity>(fkActivity);
                         // The stored activity always has a Timeout. DateModified is backdated by
                         // the timeout plus 10 seconds; for example, 28800 gives 28810 seconds ago.
                         entityHelper.UpdateDirect(new SessionEntity()
                         {
-                            DateModified = DateTime.Now.AddSeconds((nacresult.Timeout.Value + 10) * -1)
+                            DateModified = DateTime.Now.AddSeconds((storedActivity.Timeout.Value + 10) * -1)
                         },
-                           SessionFields.Id == nacresult.SessionID);
+                           SessionFields.Id == storedActivity.SessionID);
 
                         // Progress 100 is what AwaitActivity reports to the poller as finished.
-                        nacresult.Progress = 100;
-                        nacresult.Save(newContext);
+                        storedActivity.Progress = 100;
+                        storedActivity.Save(newContext);
                     }
                 },
                 Error = (Exception ex) =>
@@ -671,9 +671,9 @@ namespace QuaraNo.Cms.Portal.Controllers
 
             if (!isEventStream)
             {
-                var response2 = CreateResponse<CallbackTestsAjaxModel>();
-                response2.SetError("Can't setup SSE with client");
-                return Json(response2);
+                var response = CreateResponse<CallbackTestsAjaxModel>();
+                response.SetError("Can't setup SSE with client");
+                return Json(response);
             }
 
             var messages = new List<string>(new[]
@@ -823,9 +823,9 @@ namespace QuaraNo.Cms.Portal.Controllers
             // deliver nothing.
             ms.Position = 0;
 
-            var download = RequestContext.GetService<IDownloadRequestHelper>();
+            var downloadHelper = RequestContext.GetService<IDownloadRequestHelper>();
             var dlRequest = new MemoryStreamDownload(new NoSessionContainer(), filename, ms);
-            download.Add(dlRequest);
+            downloadHelper.Add(dlRequest);
 
             // Key and filename become route segments matching the template on Download.
             response.Redirect = Url.Action<CmsTestController>(c => c.Download(null, null), new { key = dlRequest.Key, filename = dlRequest.Filename});
@@ -840,12 +840,12 @@ namespace QuaraNo.Cms.Portal.Controllers
         public IActionResult Download(string key, string filename)
         {
             Logger.LogInformation($"Download {key} {filename}");
-            var result = new StringBuilder().AppendFormat("Downloading {0} ({1}) at {2}", key, filename ?? "unknown", DateTime.Now).AppendLine();
+            var log = new StringBuilder().AppendFormat("Downloading {0} ({1}) at {2}", key, filename ?? "unknown", DateTime.Now).AppendLine();
 
-            var download = RequestContext.GetService<IDownloadRequestHelper>();
-            var dlRequest = download.Peek(RequestContext, key);
+            var downloadHelper = RequestContext.GetService<IDownloadRequestHelper>();
+            var dlRequest = downloadHelper.Peek(RequestContext, key);
 
-            return DownloadHandler(dlRequest, result);
+            return DownloadHandler(dlRequest, log);
         }
 
 

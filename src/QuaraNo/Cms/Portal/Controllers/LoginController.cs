@@ -468,7 +468,7 @@ namespace QuaraNo.Cms.Portal.Controllers
 
         protected virtual bool SendPasswordRequestMail(iAccountModel account, RequestPasswordModel model, string encryptedKey)
         {
-            var email = new SendViewAsMessageService();
+            var mailService = new SendViewAsMessageService();
             var cmsSettings = RequestContext.Settings();
             // The link and the mail text are built under the default culture, whatever culture the
             // current request uses.
@@ -486,7 +486,7 @@ namespace QuaraNo.Cms.Portal.Controllers
                     url = new Uri(url).RewriteTo(Request).ToString();
                 }
 
-                var mailid = email.SendViewAsSmtp<RequestPasswordChangeModel>(
+                var mailid = mailService.SendViewAsSmtp<RequestPasswordChangeModel>(
                                 RequestContext,
                                 model.Email,
                                 RequestContext.CmsMessages("MailSubjectRequestPasswordChange"),

@@ -34,13 +34,13 @@ namespace QuaraNo.Cms.Portal.Controllers
             // If save is succesfull a key is created and stored in the result and model.
             if (restoreActivity != null && restoreActivity.Save(requestContext))
             {
-                var jri = new SessionExpiredRestoreKeyModel()
+                var restoreKey = new SessionExpiredRestoreKeyModel()
                 {
                     I = restoreActivity.Id,
                     R = restoreActivity.Random
                 };
 
-                m.sre = requestContext.EncryptedKey().EncryptObject(jri);
+                m.sre = requestContext.EncryptedKey().EncryptObject(restoreKey);
             }
             // The restore url is set only when auto-restore is enabled and a restore path is
             // configured; otherwise it is null.
