@@ -38,12 +38,12 @@ namespace QuaraNo.Cms.Portal.Controllers
             DomainIconService = domainIconService;
         }
 
-        public const string TagGroup = "Domain";
+        public const string TabGroup = "Domain";
 
         /// <summary>
-        /// Registers the domain page as a system portal node. Its tabs are grouped under TagGroup.
+        /// Registers the domain page as a system portal node. Its tabs are grouped under TabGroup.
         /// </summary>
-        [PortalNode(Name ="Domain", Order = 1, Icon = FancyButtonIcon.Bundle, Group = CmsPageGroup.System, Tabgroup = TagGroup)]
+        [PortalNode(Name ="Domain", Order = 1, Icon = FancyButtonIcon.Bundle, Group = CmsPageGroup.System, Tabgroup = TabGroup)]
         public IActionResult Domain()
         {
             return View("~/Portal/Views/CmsDomain/Domain.cshtml");
@@ -109,10 +109,10 @@ namespace QuaraNo.Cms.Portal.Controllers
             }
             // The entity context is created for this lookup and disposed after the response is
             // built, so the icon model must be fully loaded inside the using block.
-            using (var entity = EntityHelper.Create())
+            using (var entityHelper = EntityHelper.Create())
             {
                 var response = CreateResponse<DomainIconModel>();
-                response.Data = DomainIconService.GetDomainIconModel(entity, RequestContext.UrlHelper(), model.Id.Value);
+                response.Data = DomainIconService.GetDomainIconModel(entityHelper, RequestContext.UrlHelper(), model.Id.Value);
                 // Succes is set without checking Data, so a missing icon returns success with null
                 // data.
                 response.Succes = true;
