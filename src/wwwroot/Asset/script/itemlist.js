@@ -27,7 +27,7 @@
                 return $ul.children("li").not(".deleted, .add").map(function () { return [$(this).dataSource()]; }).get();
             }
 
-            function empty() {
+            function updateAddItem() {
                 $ul.children("li.add").remove();
                 if (o.single && !$ul.children("li").length) $ul.append("<li class='add'><i class='icon-plus'></i></li>");
             }
@@ -36,7 +36,7 @@
                 if (o.single) $ul.empty();
                 if (o.distinct && items().some(function (i) { return JSON.stringify(i) === JSON.stringify(item); })) return null;
                 var $li = render(item)[first ? "prependTo" : "appendTo"]($ul);
-                empty();
+                updateAddItem();
                 $ul.trigger("change");
                 return $li;
             }
@@ -75,7 +75,7 @@
                 .on("set-value", function (event, value) {
                     $ul.empty();
                     [].concat(value == null ? [] : value).forEach(function (item) { $ul.append(render(item)); });
-                    empty();
+                    updateAddItem();
                 })
                 .on("append", function (event, value) { list.appendListItem(value); })
                 .on("click", "> li", function (event) {
@@ -84,7 +84,7 @@
                     open($(this).is(".add") ? null : $(this));
                 });
             $(o.newButtonElement || []).setClick(function () { open(null); });
-            empty();
+            updateAddItem();
         });
     };
 
