@@ -4,7 +4,7 @@
 
     var app = window.app;
 
-    // The plain version: the native select (single or multiple) stays, styled as a drop-down.
+    // The native select (single or multiple) stays, styled as a drop-down.
     $.fn.checkboxDropDownList = function () {
         return this.addClass("checkboxDropDownList");
     };
@@ -47,7 +47,7 @@
         });
     };
 
-    // The plain version: no list of placeholders is known, so the field stays a text field.
+    // No list of placeholders is known, so the field stays a text field.
     $.fn.placeHolderAutoComplete = function () {
         return this.addClass("placeHolderAutoComplete");
     };
