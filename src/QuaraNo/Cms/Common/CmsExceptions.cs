@@ -20,7 +20,7 @@ namespace QuaraNo.Cms.Common
     public class NotAuthorizedException : CmsExceptionBase
     {
         public NotAuthorizedException()
-            : base((HttpStatusCodes)401, "Not authorized")
+            : base(HttpStatusCodes.Status401Unauthorized, "Not authorized")
         {
         }
     }
