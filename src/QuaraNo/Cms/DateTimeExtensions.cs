@@ -31,8 +31,8 @@ namespace QuaraNo.Cms
         /// </summary>
         public static long ToTimestamp(this DateTime value)
         {
-            var utc = value.Kind == DateTimeKind.Unspecified ? DateTime.SpecifyKind(value, DateTimeKind.Local) : value;
-            return new DateTimeOffset(utc).ToUnixTimeSeconds();
+            var specified = value.Kind == DateTimeKind.Unspecified ? DateTime.SpecifyKind(value, DateTimeKind.Local) : value;
+            return new DateTimeOffset(specified).ToUnixTimeSeconds();
         }
     }
 }
