@@ -4,7 +4,7 @@ using QuaraNo.Orm.Entities;
 namespace QuaraNo.Cms.Entities
 {
     /// <summary>
-    /// A person who can sign in; Password holds the hash, never the password.
+    /// A person who can sign in; PasswordHash holds the hash, never the password.
     /// </summary>
     public class AccountEntity : EntityBase
     {
