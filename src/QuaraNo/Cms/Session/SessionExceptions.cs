@@ -11,7 +11,7 @@ namespace QuaraNo.Cms.Session
     public class SessionExpiredException : CmsExceptionBase
     {
         public SessionExpiredException()
-            : base((HttpStatusCodes)401, "Session expired")
+            : base(HttpStatusCodes.Status401Unauthorized, "Session expired")
         {
             LocalizationKey = "ErrorSessionExpired";
         }
@@ -23,7 +23,7 @@ namespace QuaraNo.Cms.Session
     public class InvalidSessionException : CmsExceptionBase
     {
         public InvalidSessionException()
-            : base((HttpStatusCodes)401, "Invalid session")
+            : base(HttpStatusCodes.Status401Unauthorized, "Invalid session")
         {
             LocalizationKey = "ErrorSessionValidationMismatch";
         }
@@ -35,7 +35,7 @@ namespace QuaraNo.Cms.Session
     public class NotSignedInException : CmsExceptionBase
     {
         public NotSignedInException()
-            : base((HttpStatusCodes)401, "Not signed in")
+            : base(HttpStatusCodes.Status401Unauthorized, "Not signed in")
         {
             LocalizationKey = "ErrorNotAuthorizedException";
         }
