@@ -55,9 +55,9 @@ namespace QuaraNo.Cms.ErrorHandling
                 Logger?.LogError(exception, "Unhandled exception for {Path}", context.Request.Path);
             }
 
-            var statusCode = (exception as CmsExceptionBase)?.StatusCode ?? 500;
+            var statusCode = (exception as CmsExceptionBase)?.StatusCode ?? StatusCodes.Status500InternalServerError;
             // A 404 here would make the exception middleware rethrow, so it is answered as 400.
-            context.Response.StatusCode = statusCode == 404 ? 400 : statusCode;
+            context.Response.StatusCode = statusCode == StatusCodes.Status404NotFound ? StatusCodes.Status400BadRequest : statusCode;
             var message = exception is CmsExceptionBase ? exception.Message : "An error occurred";
 
             if (context.Request.Headers["X-Requested-With"] == "XMLHttpRequest" || context.Request.Headers.Accept.ToString().Contains("application/json"))

@@ -1,4 +1,5 @@
 using System;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Filters;
 using QuaraNo.Cms.Common;
 
@@ -17,7 +18,7 @@ namespace QuaraNo.Cms.ErrorHandling
         /// </summary>
         protected virtual int GetStatusCode(Exception exception)
         {
-            return (exception as CmsExceptionBase)?.StatusCode ?? 500;
+            return (exception as CmsExceptionBase)?.StatusCode ?? StatusCodes.Status500InternalServerError;
         }
     }
 }
