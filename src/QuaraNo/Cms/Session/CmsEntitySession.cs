@@ -98,7 +98,7 @@ namespace QuaraNo.Cms.Session
                 RequestToken = NewKey(),
                 RefreshToken = NewKey(),
                 FkDomain = RequestContext.Domain?.Id,
-                UserAgent = Limit(HttpContext?.Request.Headers.UserAgent.ToString(), 1000),
+                UserAgent = Limit(HttpContext?.Request.Headers.UserAgent.ToString(), SessionFields.UserAgent.Length),
                 IpV4Int = IpV4Int(),
                 DateCreated = now,
                 DateModified = now
