@@ -3,7 +3,7 @@ using Xunit;
 
 namespace QuaraNo.Cms.Portal.Tests
 {
-    /// <summary>The portal home (issue #8); the domain tabs and the site are in NodesTests.</summary>
+    /// <summary>The portal home; the domain tabs and the site are in NodesTests.</summary>
     [Collection(nameof(PortalCollection))]
     public class DomainTests
     {

@@ -21,7 +21,7 @@ namespace QuaraNo.Cms.Portal.Tests.Infra
 {
     /// <summary>
     /// The log, activity, task, scheduler, maintenance, index, callback/SSE, download and mail jobs
-    /// through the running portal (issues #9 and #10).
+    /// through the running portal.
     /// </summary>
     [Collection(nameof(PortalCollection))]
     public class InfraJobsTests

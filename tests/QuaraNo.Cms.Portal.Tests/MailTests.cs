@@ -9,7 +9,7 @@ using Xunit;
 
 namespace QuaraNo.Cms.Portal.Tests
 {
-    /// <summary>The password-reset mail, sent through the domain's SMTP profile to a local SMTP server, and its link (issue #10).</summary>
+    /// <summary>The password-reset mail, sent through the domain's SMTP profile to a local SMTP server, and its link.</summary>
     [Collection(nameof(PortalCollection))]
     public class MailTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 namespace QuaraNo.Cms.Portal.Tests
 {
     /// <summary>
-    /// The data layer (issue 3) and its caches (issue 5) on the test database, with the real entity
+    /// The data layer and its caches on the test database, with the real entity
     /// classes. Rows carry a unique tag; most tests work in a transaction that Dispose rolls back.
     /// </summary>
     [Collection(nameof(PortalCollection))]

@@ -85,7 +85,7 @@ namespace QuaraNo.Cms.Portal.Tests
         private static void DomainSetting(string column, object value) =>
             Sql($"UPDATE domain SET {column} = @v, date_modified = NOW() WHERE id = @d", ("@v", value), ("@d", DomainId()));
 
-        // Issue #23: a domain that blocks incompatible browsers sends Internet Explorer to the Incompatible page.
+        // A domain that blocks incompatible browsers sends Internet Explorer to the Incompatible page.
         [Fact]
         public async Task Incompatible_browsers_are_blocked_where_the_domain_says_so()
         {
@@ -112,7 +112,7 @@ namespace QuaraNo.Cms.Portal.Tests
             }
         }
 
-        // Issue #24: /sitemap.xml of a domain that enables it lists its pages (category, dynamic and file-system
+        // /sitemap.xml of a domain that enables it lists its pages (category, dynamic and file-system
         // nodes), a new one once it is saved.
         [Fact]
         public async Task Sitemap_is_served_where_the_domain_enables_it()

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace QuaraNo.Cms.Portal.Tests
 {
-    /// <summary>Sign-in, sessions, own account, accounts and authorizations (issue #7).</summary>
+    /// <summary>Sign-in, sessions, own account, accounts and authorizations.</summary>
     [Collection(nameof(PortalCollection))]
     public class SessionTests
     {
@@ -153,7 +153,7 @@ namespace QuaraNo.Cms.Portal.Tests
             await factory.SignIn("mine@portal.test", "Mine-Password-2");
         }
 
-        // Issue #19: the uploaded avatar is kept as that account's own, shown after a reload; a second one replaces it.
+        // The uploaded avatar is kept as that account's own, shown after a reload; a second one replaces it.
         [Fact]
         public async Task Uploaded_avatar_is_kept_for_that_account_only()
         {
@@ -174,7 +174,7 @@ namespace QuaraNo.Cms.Portal.Tests
             Assert.DoesNotContain(first, page);
             Assert.DoesNotContain(second, WebUtility.HtmlDecode(await (await factory.SignIn()).GetStringAsync("/CmsAccount/Account")));
 
-            // Issue #28: text named .png is refused and the avatar stays.
+            // Text named .png is refused and the avatar stays.
             using var text = new MultipartFormDataContent { { new ByteArrayContent("not an image"u8.ToArray()), "FileUpload", "not-image.png" } };
             var refused = JsonDocument.Parse(await (await client.PostAsync("/CmsAccount/UploadAvatar", text)).Content.ReadAsStringAsync()).RootElement;
             Assert.False(Succes(refused));
@@ -182,7 +182,7 @@ namespace QuaraNo.Cms.Portal.Tests
             Assert.Contains(second, WebUtility.HtmlDecode(await client.GetStringAsync("/CmsAccount/Account")));
         }
 
-        // Issue #20: a call of an expired session gets the restore form and key; signing in there restores the session, once.
+        // A call of an expired session gets the restore form and key; signing in there restores the session, once.
         [Fact]
         public async Task Expired_session_is_restored_in_place_once()
         {
