@@ -172,7 +172,7 @@ namespace QuaraNo.Cms.Portal
             // An attribute on the method takes precedence over one on the controller.
             authAttribute ??= controllerType.GetTypeInfo().GetCustomAttributes<AuthorizationRequiredAttribute>(true).FirstOrDefault();
 
-            var node = new PortalSiteNode
+            return new PortalSiteNode
             {
                 TitleMenu = attr.Name,
                 Title = attr.Name,
@@ -191,8 +191,6 @@ namespace QuaraNo.Cms.Portal
                 HideFromPortalNavigation = attr.Hide,
                 Prio = attr.Order > 0 ? (uint?)attr.Order : null,
             };
-
-            return node;
         }
 
         /// <summary>

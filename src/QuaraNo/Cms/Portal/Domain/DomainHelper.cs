@@ -70,9 +70,7 @@ public class DomainHelper
             .UsePager(pager)
             .AddGroupingAndFields(projector);
 
-        List<SimpleDomainModel> records = projector.Merge(entityHelper, qry);
-
-        return records;
+        return projector.Merge(entityHelper, qry);
     }
 
     /// <summary>
@@ -638,9 +636,7 @@ public class DomainHelper
             .AddCondition(DomainFields.Id == id)
             .AddGroupingAndFields(projector);
 
-        T? result = projector.Merge(entityHelper, qry).FirstOrDefault();
-
-        return result;
+        return projector.Merge(entityHelper, qry).FirstOrDefault();
     }
 
     /// <summary>

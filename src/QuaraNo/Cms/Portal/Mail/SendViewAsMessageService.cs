@@ -39,9 +39,7 @@ public class SendViewAsMessageService {
     var smtpService = requestContext.GetService<ISmtpService>();
     // Missing SMTP settings throw before anything is sent.
     SmtpSettings smtp = requestContext.Smtp() ?? throw new Exception("SMTP settings not found");
-    string response = smtpService.SendMessage(smtp, email, subject, html, null);
-
-    return response;
+    return smtpService.SendMessage(smtp, email, subject, html, null);
   }
 
 }

@@ -155,9 +155,7 @@ public class NodeLuceneMutationTracker : DefaultMutationHandler<NodeEntity> {
     var query = new Query().SetTable(NodeTagFields.Table).AddJoin(NodeTagFields.Relations.Tags).AddCondition(NodeTagFields.FkNode == id)
       .AddGroup(TagFields.Id).AddOrder(TagFields.Tag);
 
-    var list = helper.FetchListSingleField<string>(TagFields.Tag, query);
-
-    return list;
+    return helper.FetchListSingleField<string>(TagFields.Tag, query);
   }
 
   protected virtual List<string>? GetMediaContent(EntityHelper entityHelper, uint id) {

@@ -15,9 +15,7 @@ namespace QuaraNo.Cms.Portal.Common.ServiceWorker
         {
             var requestContext = html.RequestContext();
             ICmsServiceWorkerService cmsServiceWorkerService  = html.GetService<ICmsServiceWorkerService>();
-            var service = cmsServiceWorkerService.ServiceWorkerDomainCache(requestContext);
-
-            var domainServiceWorkerCacheModel = service;
+            var domainServiceWorkerCacheModel = cmsServiceWorkerService.ServiceWorkerDomainCache(requestContext);
 
             return new HtmlString(domainServiceWorkerCacheModel?.InitView);
         }
