@@ -115,7 +115,7 @@ namespace QuaraNo.Cms.Portal
 
             // Tab groups match case-insensitively, so "Users" and "users" share one group. Hidden
             // nodes are still grouped here and appear as tabs under a visible root.
-            var tabGroups = from n in nl where (bool)(n.TabGroup?.Length > 0) group n by n.TabGroup.ToLowerInvariant();
+            var tabGroups = from n in nl where n.TabGroup?.Length > 0 group n by n.TabGroup.ToLowerInvariant();
             foreach (var tabGroup in tabGroups)
             {
                 // The first visible node with the lowest Prio becomes the tab group's root, and a

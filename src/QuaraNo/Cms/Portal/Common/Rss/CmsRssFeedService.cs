@@ -295,7 +295,7 @@ namespace QuaraNo.Cms.Portal.Common.Rss {
             var item = new rssChannelItem() {
                 title = article.Title,
                 pubDate = article.DateArticle.Value.ToUniversalTime(),
-                link = UseTrackedUrl? GetTrackedUrl(requestContext, urlHelper, article, (string)articlePath) : articleUrl,
+                link = UseTrackedUrl? GetTrackedUrl(requestContext, urlHelper, article, articlePath) : articleUrl,
                 guid = articleUrl,
                 description = RenderArticle(requestContext, viewRenderService, article)
 
