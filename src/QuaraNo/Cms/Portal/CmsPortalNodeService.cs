@@ -63,8 +63,8 @@ namespace QuaraNo.Cms.Portal
 
         public virtual PortalNodes Create()
         {
-            var g = new Dictionary<CmsPageGroup, List<SiteNode>>();
-            var pn = new PortalNodes()
+            var groups = new Dictionary<CmsPageGroup, List<SiteNode>>();
+            var portalNodes = new PortalNodes()
             {
                 NavigationNodes = [],
                 NodeByMethod = [],
@@ -72,7 +72,7 @@ namespace QuaraNo.Cms.Portal
                 TabGroups = [],
                 GroupByNode = []
             };
-            var nl = new List<PortalSiteNode>();
+            var nodeList = new List<PortalSiteNode>();
 
             var types = FindAllControllerBaseTypes().Distinct();
 
@@ -85,37 +85,37 @@ namespace QuaraNo.Cms.Portal
                     var node = ValidateActionForNavigation(type, method, ApplicationInfo.ApplicationProfile);
                     if (node != null)
                     {
-                        nl.AddNotNull(node);
+                        nodeList.AddNotNull(node);
 
                         // If two methods carry the same attribute instance, the later one replaces
                         // the earlier in the map. Both remain in the node list.
-                        pn.NodeByMethod.AddOrReplace(method, node);
-                        pn.NodeByAttribute.AddOrReplace(node.PortalNodeAttribute, node);
+                        portalNodes.NodeByMethod.AddOrReplace(method, node);
+                        portalNodes.NodeByAttribute.AddOrReplace(node.PortalNodeAttribute, node);
                     }
                 }
             }
 
             // Hidden nodes and nodes without a group are left out of the menu, but they stay in
             // the lookup maps so that a request can still match them.
-            foreach (var node in nl)
+            foreach (var node in nodeList)
             {
                 if (node.HideFromPortalNavigation == true)
                     continue;
 
-                var gp = node.NavigationGrouping;
-                if (gp != null)
+                var grouping = node.NavigationGrouping;
+                if (grouping != null)
                 {
-                    var group = gp.GetValueOrDefault();
-                    if (g.ContainsKey(group))
-                        g[group].Add(node);
+                    var group = grouping.GetValueOrDefault();
+                    if (groups.ContainsKey(group))
+                        groups[group].Add(node);
                     else
-                        g.Add(group, [node]);
+                        groups.Add(group, [node]);
                 }
             }
 
             // Tab groups match case-insensitively, so "Users" and "users" share one group. Hidden
             // nodes are still grouped here and appear as tabs under a visible root.
-            var tabGroups = from n in nl where n.TabGroup?.Length > 0 group n by n.TabGroup.ToLowerInvariant();
+            var tabGroups = from n in nodeList where n.TabGroup?.Length > 0 group n by n.TabGroup.ToLowerInvariant();
             foreach (var tabGroup in tabGroups)
             {
                 // The first visible node with the lowest Prio becomes the tab group's root, and a
@@ -132,20 +132,20 @@ namespace QuaraNo.Cms.Portal
                                              n.Parent = root;
                                          return n;
                                      }).Cast<SiteNode>().OrderBy(n => n.Prio.GetValueOrDefault(1)).ToList();
-                    pn.TabGroups[tabGroup.Key] = root;
+                    portalNodes.TabGroups[tabGroup.Key] = root;
                     foreach (var n in root.Children)
-                        pn.GroupByNode[n] = root;
+                        portalNodes.GroupByNode[n] = root;
                 }
             }
 
             // Sections are emitted in the numeric order of CmsPageGroup. Within a section, nodes
             // keep the order of reflection discovery.
-            foreach (var items in (from c in g orderby (int)c.Key select c.Value))
+            foreach (var items in (from c in groups orderby (int)c.Key select c.Value))
             {
-                pn.NavigationNodes.AddRange(items);
+                portalNodes.NavigationNodes.AddRange(items);
             }
 
-            return pn;
+            return portalNodes;
         }
 
         protected virtual PortalSiteNode ValidateActionForNavigation(Type controllerType, MethodInfo method, CmsApplicationProfile applicationProfile)

@@ -44,7 +44,7 @@ namespace QuaraNo.Cms.Portal.Account
     }
 
     /// <summary>
-    /// The inner query subQ2 selects the ids for the current page, applying filters, sort and
+    /// The inner query idQuery selects the ids for the current page, applying filters, sort and
     /// pager. The outer query then loads the full projected rows for only those ids through an
     /// inner join. Default-origin accounts are excluded in both queries.
     /// </summary>
@@ -53,14 +53,14 @@ namespace QuaraNo.Cms.Portal.Account
       using (var helper = EntityHelper.Create())
       {
         var projector = EntityProjector<SimpleAccountModel>.CreateFromModel();
-        var subQ1 = new QuaraNo.Orm.Query().SetTable(AccountFields.Table)
+        var query = new QuaraNo.Orm.Query().SetTable(AccountFields.Table)
                                                .AddJoin(AccountFields.Relation.AccountDomain, JoinType.Left)
                                                .AddJoin(AccountDomainFields.Relations.Domain, JoinType.Left)
                                                .AddCondition(AccountFields.Origin != eAccountOrigin.Default)
                                                .AddGroup(AccountFields.Name)
                                                .AddGroupingAndFields(projector);
 
-        QuaraNo.Orm.Query subQ2 = new QuaraNo.Orm.Query().SetTable(AccountFields.Table)
+        QuaraNo.Orm.Query idQuery = new QuaraNo.Orm.Query().SetTable(AccountFields.Table)
                                                                  .AddJoin(AccountFields.Relation.AccountDomain, JoinType.Left)
                                                                  .AddJoin(AccountDomainFields.Relations.Domain, JoinType.Left)
                                                                  .AddCondition(AccountFields.Origin != eAccountOrigin.Default)
@@ -70,11 +70,11 @@ namespace QuaraNo.Cms.Portal.Account
 
         // An empty or null domain list means no domain filter is applied.
         if (pager?.Filter?.FkDomain.IsEmpty() == false)
-          subQ2.AddCondition(DomainFields.Id == pager.Filter.FkDomain);
+          idQuery.AddCondition(DomainFields.Id == pager.Filter.FkDomain);
 
         // Inactive accounts are hidden unless ShowInactive is explicitly true.
         if (pager?.Filter?.ShowInactive != true)
-          subQ2.AddCondition(AccountFields.IsActive == true);
+          idQuery.AddCondition(AccountFields.IsActive == true);
 
         if (!String.IsNullOrEmpty(pager?.Filter?.Query))
         {
@@ -86,7 +86,7 @@ namespace QuaraNo.Cms.Portal.Account
             cc.AddWithOr(AccountFields.Name % $"%{word}%");
           }
 
-          subQ2.AddCondition(cc | AccountFields.Email == pager.Filter.Query.Slim());
+          idQuery.AddCondition(cc | AccountFields.Email == pager.Filter.Query.Slim());
         }
 
         // An unknown or missing sort field falls back to sorting by name.
@@ -95,35 +95,35 @@ namespace QuaraNo.Cms.Portal.Account
         switch (sortField)
         {
           case OverviewSorting.Active:
-            // Each sort column is also added to GROUP BY, because subQ2 groups by Id and the
+            // Each sort column is also added to GROUP BY, because idQuery groups by Id and the
             // database needs the ordered columns grouped too.
-            subQ2.AddOrder(AccountFields.IsActive, pager.SortDirection)
-                 .AddOrder(AccountFields.Name, pager.SortDirection)
-                 .AddGroup(AccountFields.IsActive)
-                 .AddGroup(AccountFields.Name);
+            idQuery.AddOrder(AccountFields.IsActive, pager.SortDirection)
+                   .AddOrder(AccountFields.Name, pager.SortDirection)
+                   .AddGroup(AccountFields.IsActive)
+                   .AddGroup(AccountFields.Name);
             break;
           case OverviewSorting.Email:
-            subQ2.AddOrder(AccountFields.Email, pager.SortDirection)
-                 .AddGroup(AccountFields.Email);
+            idQuery.AddOrder(AccountFields.Email, pager.SortDirection)
+                   .AddGroup(AccountFields.Email);
             break;
           case OverviewSorting.Origin:
-            subQ2.AddOrder(AccountFields.Origin, pager.SortDirection)
-                 .AddOrder(AccountFields.Name, pager.SortDirection)
-                 .AddGroup(AccountFields.Origin)
-                 .AddGroup(AccountFields.Name);
+            idQuery.AddOrder(AccountFields.Origin, pager.SortDirection)
+                   .AddOrder(AccountFields.Name, pager.SortDirection)
+                   .AddGroup(AccountFields.Origin)
+                   .AddGroup(AccountFields.Name);
             break;
           case OverviewSorting.DateAccess:
-            subQ2.AddOrder(AccountFields.DateAccess, pager.SortDirection)
-                 .AddGroup(AccountFields.DateAccess);
+            idQuery.AddOrder(AccountFields.DateAccess, pager.SortDirection)
+                   .AddGroup(AccountFields.DateAccess);
             break;
           case OverviewSorting.Name:
           default:
-            subQ2.AddOrder(AccountFields.Name, pager.SortDirection)
-                 .AddGroup(AccountFields.Name);
+            idQuery.AddOrder(AccountFields.Name, pager.SortDirection)
+                   .AddGroup(AccountFields.Name);
             break;
         }
-        subQ1.AddJoin(subQ2, AccountFields.Id.Field, AccountFields.Id.Field, JoinType.Inner);
-        return projector.Merge(helper, subQ1);
+        query.AddJoin(idQuery, AccountFields.Id.Field, AccountFields.Id.Field, JoinType.Inner);
+        return projector.Merge(helper, query);
       }
     }
     #endregion Methods

@@ -49,14 +49,14 @@ public class ActivityLogModel
       // A null result is never cached, so a failed parse is tried again on the next read.
       if (this.dataObjectCache == null)
       {
-        string ObjectType = (this.ObjectType ?? "").Trim();
-        if (!String.IsNullOrEmpty(ObjectType))
+        string objectType = (this.ObjectType ?? "").Trim();
+        if (!String.IsNullOrEmpty(objectType))
         {
-          string ObjData = (this.ObjData ?? "").Trim();
-          if (!String.IsNullOrEmpty(ObjData))
+          string objData = (this.ObjData ?? "").Trim();
+          if (!String.IsNullOrEmpty(objData))
           {
             // An unknown type name leaves Data null rather than throwing.
-            Type? type = TypeResolveHelper.Resolve(ObjectType);
+            Type? type = TypeResolveHelper.Resolve(objectType);
           
             if (type != null)
             {

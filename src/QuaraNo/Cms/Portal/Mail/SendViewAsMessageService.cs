@@ -13,12 +13,12 @@ public class SendViewAsMessageService {
   
   public string RenderView(CmsRequestContext requestContext, string viewPath, object model) {
     var viewRenderService = requestContext.GetService<IViewRenderService>();
-    string str = viewRenderService.RenderToString(viewPath, model);
+    string html = viewRenderService.RenderToString(viewPath, model);
     // An empty render is treated as a failure, so a blank message is never returned.
-    if (String.IsNullOrEmpty(str)) {
+    if (String.IsNullOrEmpty(html)) {
       throw new Exception("Rendering the view failed");
     }
-    return str;
+    return html;
   }
 
   public virtual string MoveCssInline(string html) {

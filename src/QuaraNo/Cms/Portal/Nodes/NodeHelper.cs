@@ -722,9 +722,9 @@ public class NodeHelper : ICacheControl
 
         entityHelper.Delete(nodeEntity);
 
-        foreach (var media1 in media)
+        foreach (var mediaEntity in media)
         {
-            entityHelper.Delete(media1);
+            entityHelper.Delete(mediaEntity);
         }
 
         entityHelper.DeleteEntities<NodeProfileEntity>(NodeProfileFields.FkNode == nodeEntity.Id);

@@ -297,7 +297,7 @@ public class NodeLuceneMutationTracker : DefaultMutationHandler<NodeEntity> {
       return;
     }
 
-    bool recursive = false;
+    bool isLeaf = false;
 
     DynamicNode? dynamicNode = node as DynamicNode;
 
@@ -314,11 +314,11 @@ public class NodeLuceneMutationTracker : DefaultMutationHandler<NodeEntity> {
               }
 
               // A page that owns list entries gets its articles indexed instead of its children.
-              recursive = entityHelper.Count<NodeListEntity>(NodeListFields.FkNode == node.Id) > 0;
+              isLeaf = entityHelper.Count<NodeListEntity>(NodeListFields.FkNode == node.Id) > 0;
             }
             break;
           case eNodeContentType.List:
-            recursive = true;
+            isLeaf = true;
             break;
         }
       }
@@ -326,7 +326,7 @@ public class NodeLuceneMutationTracker : DefaultMutationHandler<NodeEntity> {
 
     // List pages and dynamic nodes with a list are indexed through their latest articles, not
     // through their child nodes.
-    if (recursive || (dynamicNode != null && dynamicNode.ListNode != null)) {
+    if (isLeaf || (dynamicNode != null && dynamicNode.ListNode != null)) {
       if (node.AllowIndexing && node.State == eNodeState.Active) {
         var articles = ViewNodeModel.FindArticles(entityHelper, node, ListArticleSelection.Latest);
         foreach (var item in articles) {

@@ -32,7 +32,7 @@ namespace QuaraNo.Cms.Portal.Common.Rss
           
 
             ICmsRssFeedService rss = RequestContext.GetService<ICmsRssFeedService>();
-            var url = RequestContext.UrlHelper();
+            var urlHelper = RequestContext.UrlHelper();
 
             return new BBCodeCmsContext()
             {
@@ -43,8 +43,8 @@ namespace QuaraNo.Cms.Portal.Common.Rss
                 AbsoluteUrlTarget=false,
                 CreateParagraphs = true,
                 DoSomethingWithUrl = (context, path) => SettingsHelper.RssUseTrackedUrl ?
-                rss.GetTrackedUrl(RequestContext, url, articleModel,path) :
-                 rss.GetArticleUrl(RequestContext, url, articleModel)
+                rss.GetTrackedUrl(RequestContext, urlHelper, articleModel,path) :
+                 rss.GetArticleUrl(RequestContext, urlHelper, articleModel)
             };
 
 
