@@ -97,7 +97,7 @@ public class DomainHelper
         {
             FkAuthorization = authorization.Id,
             FkDomain = authorization.FkDomain,
-            FkRole = 1,
+            FkRole = (uint)AccountRole.DOMAIN_ADMINISTRATOR,
             DateCreated = dateNow,
             DateModified = dateNow
         };
@@ -107,7 +107,7 @@ public class DomainHelper
         {
             FkAuthorization = authorization.Id,
             FkDomain = authorization.FkDomain,
-            FkRole = 7,
+            FkRole = (uint)AccountRole.LIMITED_ADJUST,
             DateCreated = dateNow,
             DateModified = dateNow
         };

@@ -31,7 +31,7 @@ namespace QuaraNo.Cms.Portal.Common.ExceptionHandling
                     context.Result = new JsonResult(HandleSessionExpired(requestContext, context));
                     // 401 is set on the response directly because JsonResult carries no status
                     // code of its own.
-                    context.HttpContext.Response.StatusCode = 401;
+                    context.HttpContext.Response.StatusCode = StatusCodes.Status401Unauthorized;
                     // Marking it handled stops further exception handling from replacing this
                     // result.
                     context.ExceptionHandled = true;

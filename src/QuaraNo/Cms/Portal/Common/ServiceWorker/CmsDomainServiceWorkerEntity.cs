@@ -75,7 +75,7 @@ namespace QuaraNo.Cms.Portal.Common.ServiceWorker {
         /// <summary>
         /// The length here must stay equal to Maxlength.ServiceWorker.
         /// </summary>
-        [EntityFieldDescription(Name = "serviceworker", FieldType = typeof(string), Length = 65000)]
+        [EntityFieldDescription(Name = "serviceworker", FieldType = typeof(string), Length = Maxlength.ServiceWorker)]
         public static EntityField ServiceWorker { get; private set; }
         /// <summary>
         /// Exposes the column limit as a constant for validation and UI use.
