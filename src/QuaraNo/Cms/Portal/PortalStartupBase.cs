@@ -46,7 +46,7 @@ namespace QuaraNo.Cms.Portal
         /// <summary>
         /// Equals 3600 seconds, one hour (1 × 60 × 60).
         /// </summary>
-        private const int defaultCacheDurationInSeconds = (((1 * 60) * 60));
+        private const int defaultCacheDurationInSeconds = 1 * 60 * 60;
 
         public PortalStartupBase(IWebHostEnvironment env, IConfiguration configuration)
            : base(env, configuration)

@@ -321,7 +321,7 @@ public class NodeHelper : ICacheControl
         
 
         // first entity should have profile to domain
-        if (nodeEntity.PkId is not uint and null)
+        if (nodeEntity.PkId is null)
         {
             if (node.Profiles.IsEmpty() || node.Profiles.All(p => p.FkDomain == null))
             {
