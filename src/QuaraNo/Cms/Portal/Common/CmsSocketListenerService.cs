@@ -1,7 +1,7 @@
 namespace QuaraNo.Cms.Portal.Common
 {
     /// <summary>
-    /// Registered on macOS and Windows only; nothing resolves it in the present code.
+    /// Registered on macOS and Windows only; nothing resolves it.
     /// </summary>
     public class CmsSocketListenerService
     {

@@ -67,7 +67,6 @@ namespace QuaraNo.Cms.Portal.Common.ExceptionHandling
       }
       else if (returnType == typeof(JsonResult))
       {
-        // Succes is the property name as declared and is kept as written.
         VerboseResponseResult verboseResult = new VerboseResponseResult()
         {
           Error = exception.Message,
