@@ -58,7 +58,7 @@ namespace QuaraNo.Cms.Nodes
         /// <summary>
         /// The temporary upload behind TempFileKey, null when it does not exist (any more).
         /// </summary>
-        public virtual TemporaryUploadFile GetActivity(CmsRequestContext requestContext)
+        public virtual TemporaryUploadFile GetTemporaryUpload(CmsRequestContext requestContext)
         {
             return requestContext.GetService<MediaHelper>()?.GetTemporaryUpload(TempFileKey);
         }

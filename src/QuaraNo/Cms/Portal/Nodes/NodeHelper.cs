@@ -374,7 +374,7 @@ public class NodeHelper : ICacheControl
                     mediaEntity = new MediaEntity() { FkNode = nodeEntity.Id, DateCreated = DateTime.Now, };
                 }
 
-                var tmpFile = mediaEntity.IsNew && !string.IsNullOrEmpty(nodeFile.TempFileKey) ? nodeFile.GetActivity(requestContext) : null;
+                var tmpFile = mediaEntity.IsNew && !string.IsNullOrEmpty(nodeFile.TempFileKey) ? nodeFile.GetTemporaryUpload(requestContext) : null;
 
                 if (mediaEntity.IsNew)
                 {
